@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Race track grid position.
+/// </summary>
+public class RaceTrackGridPosition : MonoBehaviour 
+{
+}
