@@ -1,7 +1,7 @@
 using UnityEngine;
 using System;
 using System.Linq.Expressions;
-using SystemHelper;
+using static SystemHelper;
 
 using System.Xml;
 using System.Xml.Serialization;

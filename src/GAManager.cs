@@ -84,7 +84,7 @@ public class GAManager : MonoBehaviour, ISerializationCallbackReceiver {
 		}
 		instance.ga.LogEvent(eventCategory, string.Empty, string.Empty, 0);
 	}
-	public static void LogEvent (string eventCategory, string eventAction, string eventLabel, int value) {
+	public static void LogEvent (string eventCategory, string eventAction, string eventLabel = "", int value = 0) {
 		Debugger.Log("GA Manager :: LogEvent :: {0} - {1} - {2} :: {3}", eventCategory, eventAction, eventLabel, value);
 		if (instance.disableReport) {
 			return;

@@ -93,7 +93,7 @@ public static class GameObjectHelper
         return ( mask & ( 1 << go.layer ) ) != 0;
     }    
 
-	public static RectTransform rectTransform( this Transform t )
+	public static RectTransform rectTransform( this Component t )
 	{
 		return t.GetComponent<RectTransform>();
 	}	

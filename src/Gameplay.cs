@@ -1490,11 +1490,11 @@ public class Gameplay : MonoBehaviour
         // Any stored unit other than 0 is treated as 1.
         unit = (MathHelper.Unit)(PlayerPrefsObject.unit() == 0 ? 0 : 1);
 
-        unitSpeedLabel = unit == MathHelper.Unit.Metric ? MathHelper.abbreviation_Kmh : MathHelper.abbreviation_MPH;
-        unitLengthLabel = unit == MathHelper.Unit.Metric ? MathHelper.abbreviation_Km : MathHelper.abbreviation_mi;
+        unitSpeedLabel = unit == MathHelper.Unit.Kmh ? MathHelper.abbreviation_Kmh : MathHelper.abbreviation_MPH;
+        unitLengthLabel = unit == MathHelper.Unit.Kmh ? MathHelper.abbreviation_Km : MathHelper.abbreviation_mi;
 
-        unitSpeedFactor = unit == MathHelper.Unit.Metric ? 1f : MathHelper.kmh2mph;
-        unitLengthFactor = unit == MathHelper.Unit.Metric ? 1f : MathHelper.km2mi;
+        unitSpeedFactor = unit == MathHelper.Unit.Kmh ? 1f : MathHelper.kmh2mph;
+        unitLengthFactor = unit == MathHelper.Unit.Kmh ? 1f : MathHelper.km2mi;
     }
 
 
@@ -1673,9 +1673,9 @@ public class Gameplay : MonoBehaviour
 
     void ThiefCar_OnCollision(float relativeSpeed, bool collisionEnter)
     {
-        // The first hit while the thief is in Chase state only switches it to Escaping and refills
+        // The first hit while the thief is in FindPolice state only switches it to Escaping and refills
         // health. Damage counts only from then on.
-        if (thiefCar.thiefAI.thiefState == VehicleThiefAI.State.Chase)
+        if (thiefCar.thiefAI.thiefState == VehicleThiefAI.State.FindPolice)
         {
             if (collisionEnter)
             {

@@ -159,7 +159,7 @@ public class HUD : MonoBehaviour {
 				text.text = string.Format("{0:0}", gameplay.defaultAllowedMaxSpeed * MathHelper.ms2kmh * gameplay.unitSpeedFactor);
 				// The text turns red once the car is over the allowed speed.
 				text.color = playerCar.speed <= gameplay.defaultAllowedMaxSpeed ? ColorHelper.HexToColor("DEDFCEFF") : ColorHelper.HexToColor("C65D5AFF");
-				if(gameplay.thiefModeState == Gameplay.ThiefModeState.None){
+				if(gameplay.thiefModeState == Gameplay.ThiefModeState.Free){
 					// It blinks only during an infringement that is not part of the recovery after
 					// a chase; otherwise it stays visible.
 					if(!gameplay.restoringAfterChase && gameplay.isInInfregement)
@@ -172,7 +172,7 @@ public class HUD : MonoBehaviour {
 			break;
 			case Type.GameplayMaxText:
 				text.color = playerCar.speed <= gameplay.defaultAllowedMaxSpeed ? ColorHelper.HexToColor("DEDFCEFF") : ColorHelper.HexToColor("C65D5AFF");
-				if(gameplay.thiefModeState == Gameplay.ThiefModeState.None){
+				if(gameplay.thiefModeState == Gameplay.ThiefModeState.Free){
 					if(!gameplay.restoringAfterChase && gameplay.isInInfregement)
 						CommonHelper.Blink(text, 0.5f, gameplay.remainingToReachAllowedMaxSpeedNormalized, ref blinkTime);
 					else
@@ -182,7 +182,7 @@ public class HUD : MonoBehaviour {
 					text.enabled = false;
 			break;
 			case Type.GameplayPoliceCap:
-				if(gameplay.thiefModeState == Gameplay.ThiefModeState.None)
+				if(gameplay.thiefModeState == Gameplay.ThiefModeState.Free)
 					image.enabled = false;
 				else if(gameplay.thiefModeState == Gameplay.ThiefModeState.Chase){
 					bool blink = false;
