@@ -325,8 +325,7 @@ public class Car : MonoBehaviour
                     Destroy(engineDamageParticleSystem.gameObject);
                 }
 
-                controller.cachedRigidbody.constraints = RigidbodyConstraints.FreezePositionX;
-                controller.cachedRigidbody.constraints = RigidbodyConstraints.FreezePositionZ;
+                controller.cachedRigidbody.constraints = RigidbodyConstraints.FreezePositionX | RigidbodyConstraints.FreezePositionZ;
 
                 break;
             // The navmesh agent is deactivated rather than destroyed. The interior is kept for the

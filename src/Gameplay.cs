@@ -1171,9 +1171,9 @@ public class Gameplay : MonoBehaviour
 
             if (!escaping)
             {
-                for (_i = 0; _i < barricades.Count(b => b.isActiveAndEnabled); _i++)
+                for (_i = 0; _i < barricades.Length; _i++)
                 {
-                    if (barricades[_i].Contains(playerCar.transform.position))
+                    if (barricades[_i].isActiveAndEnabled && barricades[_i].Contains(playerCar.transform.position))
                     {
                         escaping = true;
                         break;
@@ -1194,7 +1194,7 @@ public class Gameplay : MonoBehaviour
                 if (Time.time > timeToEscapeTimeout)
                 {
                     catchingTimeout = 0;
-                    EndChase(ThiefModeResult.Catched);
+                    EndChase(ThiefModeResult.Escape);
                     escapingPanel.Show();
                 }
             }
@@ -1222,9 +1222,9 @@ public class Gameplay : MonoBehaviour
 
             if (!isCatching)
             {
-                for (_i = 0; _i < barricades.Count(b => b.isActiveAndEnabled); _i++)
+                for (_i = 0; _i < barricades.Length; _i++)
                 {
-                    if (barricades[_i].Contains(playerCar.transform.position))
+                    if (barricades[_i].isActiveAndEnabled && barricades[_i].Contains(playerCar.transform.position))
                     {
                         isCatching = true;
                         break;
@@ -1246,7 +1246,7 @@ public class Gameplay : MonoBehaviour
             {
                 isCatching = false;
                 catchingTimeout = 0;
-                EndChase(ThiefModeResult.Escape);
+                EndChase(ThiefModeResult.Catched);
                 catchingSplashScreen.Show();
             }
         }

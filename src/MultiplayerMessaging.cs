@@ -79,7 +79,7 @@ public static class MultiplayerMessaging
 
 	static bool SetCurrentRegion(){
 		// Reads the best region Photon saved; a missing or empty value means none.
-		string region = PlayerPrefsHelper.GetString("PUNCloudBestRegion", CloudRegionCode.none.ToString());
+		string region = PlayerPrefs.GetString("PUNCloudBestRegion", CloudRegionCode.none.ToString());
 		if(SystemHelper.IsNullOrEmpty(region))
 			region = CloudRegionCode.none.ToString();
 		if (region.Equals(currentRegion.ToString(), StringComparison.Ordinal))

@@ -8,7 +8,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
 
-[RequireComponent(typeof(Image))]
+[RequireComponent(typeof(RawImage))]
 public class Radar : MonoBehaviour
 {
 	public Image markerTemplate;

@@ -1,0 +1,11 @@
+// Stand-in for EVP's WheelData (vehicle physics plug-in): plain per-wheel state.
+using UnityEngine;
+
+namespace EVP
+{
+	public class WheelData
+	{
+		public bool grounded;
+		public Vector2 tireSlip;
+	}
+}

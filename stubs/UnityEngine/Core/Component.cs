@@ -1,0 +1,147 @@
+// Stand-in for the Unity engine's Component, Behaviour and MonoBehaviour (UnityEngine): messages, coroutines, Invoke.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Reflection;
+
+namespace UnityEngine
+{
+	public class Component : Object
+	{
+		public GameObject gameObject { get; internal set; }
+		public Transform transform { get { return gameObject.transform; } }
+		public string tag { get { return gameObject.tag; } set { gameObject.tag = value; } }
+		public bool CompareTag(string tag) { return gameObject.CompareTag(tag); }
+
+		public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
+		public T[] GetComponents<T>() { return gameObject.GetComponents<T>(); }
+		public T GetComponentInChildren<T>() { return gameObject.GetComponentInChildren<T>(); }
+		public T GetComponentInChildren<T>(bool includeInactive) { return gameObject.GetComponentInChildren<T>(includeInactive); }
+		public T[] GetComponentsInChildren<T>() { return gameObject.GetComponentsInChildren<T>(); }
+		public T[] GetComponentsInChildren<T>(bool includeInactive) { return gameObject.GetComponentsInChildren<T>(includeInactive); }
+		public T GetComponentInParent<T>() { return gameObject.GetComponentInParent<T>(); }
+		public T[] GetComponentsInParent<T>() { return gameObject.GetComponentsInParent<T>(); }
+		public T[] GetComponentsInParent<T>(bool includeInactive) { return gameObject.GetComponentsInParent<T>(includeInactive); }
+
+		internal virtual void DestroyComponent()
+		{
+			if (destroyed) return;
+			gameObject.components.Remove(this);
+			destroyed = true;
+		}
+	}
+
+	public class Behaviour : Component
+	{
+		internal bool m_enabled = true;
+		public bool enabled
+		{
+			get { return m_enabled; }
+			set
+			{
+				if (m_enabled == value) return;
+				m_enabled = value;
+				if (this is MonoBehaviour mb && gameObject.alive && gameObject.activeInHierarchy && !destroyed)
+				{
+					if (value) mb.Wake(); else mb.SendDisable();
+				}
+			}
+		}
+		public bool isActiveAndEnabled { get { return m_enabled && gameObject.activeInHierarchy; } }
+	}
+
+	public class MonoBehaviour : Behaviour
+	{
+		internal bool awoken, enableSent, started;
+
+		public MonoBehaviour() { }
+
+		// Awake once, then OnEnable if enabled (object active in hierarchy).
+		internal void Wake()
+		{
+			if (!awoken) { awoken = true; Send("Awake"); }
+			if (m_enabled && !enableSent && !destroyed && gameObject.activeInHierarchy) { enableSent = true; Send("OnEnable"); }
+		}
+		internal void SendDisable()
+		{
+			if (!enableSent) return;
+			enableSent = false;
+			Send("OnDisable");
+		}
+		internal override void DestroyComponent()
+		{
+			if (destroyed) return;
+			StopAllCoroutines();
+			CancelInvoke();
+			SendDisable();
+			if (awoken) Send("OnDestroy");
+			base.DestroyComponent();
+			EngineLoop.behaviours.Remove(this);
+		}
+
+		static readonly Dictionary<KeyValuePair<Type, string>, MethodInfo> messages = new Dictionary<KeyValuePair<Type, string>, MethodInfo>();
+		internal static MethodInfo FindMessage(Type type, string name)
+		{
+			var key = new KeyValuePair<Type, string>(type, name);
+			if (messages.TryGetValue(key, out MethodInfo m)) return m;
+			for (Type t = type; m == null && t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+				foreach (MethodInfo mi in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+					if (mi.Name == name && mi.GetParameters().Length <= 1 && !mi.IsGenericMethodDefinition) { m = mi; break; }
+			messages[key] = m;
+			return m;
+		}
+
+		// Calls a message by name; exceptions are printed and swallowed as the engine does.
+		internal object Send(string name, params object[] args)
+		{
+			MethodInfo m = FindMessage(GetType(), name);
+			if (m == null) return null;
+			try
+			{
+				object r = m.Invoke(this, m.GetParameters().Length == 0 ? null : args.Length > 0 ? args : new object[] { null });
+				if (r is IEnumerator e && m.ReturnType == typeof(IEnumerator)) return StartCoroutine(e);
+				return r;
+			}
+			catch (TargetInvocationException ex) { Debug.LogException(ex.InnerException ?? ex); }
+			return null;
+		}
+
+		// ---- coroutines ----
+		public Coroutine StartCoroutine(IEnumerator routine)
+		{
+			if (routine == null) return null;
+			if (!gameObject.activeInHierarchy || destroyed)
+			{
+				Debug.LogError("Coroutine couldn't be started because the the game object '" + name + "' is inactive!");
+				return null;
+			}
+			var c = new Coroutine { owner = this, root = routine };
+			c.stack.Push(routine);
+			EngineLoop.coroutines.Add(c);
+			c.Step();
+			return c;
+		}
+		public void StopCoroutine(Coroutine routine)
+		{
+			if (routine != null && routine.owner == this) routine.done = true;
+		}
+		public void StopCoroutine(IEnumerator routine)
+		{
+			foreach (Coroutine c in EngineLoop.coroutines) if (c.owner == this && c.root == routine) c.done = true;
+		}
+		public void StopAllCoroutines()
+		{
+			foreach (Coroutine c in EngineLoop.coroutines) if (c.owner == this) c.done = true;
+		}
+
+		// ---- Invoke ----
+		public void Invoke(string methodName, float time) { InvokeRepeating(methodName, time, 0f); }
+		public void InvokeRepeating(string methodName, float time, float repeatRate)
+		{
+			EngineLoop.invokes.Add(new EngineLoop.InvokeEntry { owner = this, method = methodName, due = Time.time + time, repeat = repeatRate });
+		}
+		public void CancelInvoke() { EngineLoop.invokes.RemoveAll(i => i.owner == this); }
+		public void CancelInvoke(string methodName) { EngineLoop.invokes.RemoveAll(i => i.owner == this && i.method == methodName); }
+		public bool IsInvoking(string methodName) { return EngineLoop.invokes.Exists(i => i.owner == this && i.method == methodName); }
+	}
+}

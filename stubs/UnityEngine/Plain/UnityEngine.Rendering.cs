@@ -1,0 +1,11 @@
+// Stand-in for the Unity engine's UnityEngine.Rendering namespace: only imported by the game's scripts, so one plain enum keeps the namespace.
+namespace UnityEngine.Rendering
+{
+	public enum ShadowCastingMode
+	{
+		Off = 0,
+		On = 1,
+		TwoSided = 2,
+		ShadowsOnly = 3
+	}
+}
