@@ -32,6 +32,8 @@ public class GAManager : MonoBehaviour, ISerializationCallbackReceiver {
 	bool initialized = false;
 
 	void Awake() {
+		// ga is not serialized, so a copy made by Instantiate looks its tracker up again.
+		ga = GetComponent<GoogleAnalyticsV4>();
 		// Debug builds set disableReport so nothing is sent to analytics while debugging; the
 		// Inspector value is overridden.
 		if (!initialized) {

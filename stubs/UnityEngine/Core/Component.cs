@@ -142,6 +142,5 @@ namespace UnityEngine
 		}
 		public void CancelInvoke() { EngineLoop.invokes.RemoveAll(i => i.owner == this); }
 		public void CancelInvoke(string methodName) { EngineLoop.invokes.RemoveAll(i => i.owner == this && i.method == methodName); }
-		public bool IsInvoking(string methodName) { return EngineLoop.invokes.Exists(i => i.owner == this && i.method == methodName); }
 	}
 }

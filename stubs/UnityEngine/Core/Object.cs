@@ -45,7 +45,6 @@ namespace UnityEngine
 			if (IsNull(obj)) return;
 			EngineLoop.pendingDestroys.Add(new KeyValuePair<Object, float>(obj, Time.time + t));
 		}
-		public static void DestroyImmediate(Object obj) { DestroyNow(obj); }
 
 		internal static void DestroyNow(Object obj)
 		{

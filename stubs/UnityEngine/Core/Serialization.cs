@@ -27,12 +27,7 @@ namespace UnityEngine
 		{
 			if (string.IsNullOrEmpty(json)) return null;
 			using (JsonDocument doc = JsonDocument.Parse(json))
-				return Ser.Read(doc.RootElement, type, null, null, true);
-		}
-		public static void FromJsonOverwrite(string json, object objectToOverwrite)
-		{
-			using (JsonDocument doc = JsonDocument.Parse(json))
-				Ser.Read(doc.RootElement, objectToOverwrite.GetType(), null, objectToOverwrite, true);
+				return Ser.Read(doc.RootElement, type, null);
 		}
 	}
 
@@ -78,7 +73,7 @@ namespace UnityEngine
 		internal static object New(Type t) { return t.IsValueType ? Activator.CreateInstance(t) : Activator.CreateInstance(t, true); }
 
 		// ---- JSON → object; objRef resolves UnityEngine.Object references (prefab paths), null otherwise ----
-		internal static object Read(JsonElement e, Type t, Func<string, Type, object> objRef, object target, bool top)
+		internal static object Read(JsonElement e, Type t, Func<string, Type, object> objRef)
 		{
 			if (typeof(Object).IsAssignableFrom(t))
 				return objRef != null && e.ValueKind == JsonValueKind.String ? objRef(e.GetString(), t) : null;
@@ -92,7 +87,7 @@ namespace UnityEngine
 			if (et != null)
 			{
 				var items = new List<object>();
-				if (e.ValueKind == JsonValueKind.Array) foreach (JsonElement x in e.EnumerateArray()) items.Add(Read(x, et, objRef, null, false));
+				if (e.ValueKind == JsonValueKind.Array) foreach (JsonElement x in e.EnumerateArray()) items.Add(Read(x, et, objRef));
 				if (t.IsArray)
 				{
 					Array a = Array.CreateInstance(et, items.Count);
@@ -103,7 +98,7 @@ namespace UnityEngine
 				foreach (object x in items) list.Add(x);
 				return list;
 			}
-			object o = target ?? New(t);
+			object o = New(t);
 			if (e.ValueKind == JsonValueKind.Object) ReadFields(e, o, objRef, false);
 			return o;
 		}
@@ -115,7 +110,7 @@ namespace UnityEngine
 			{
 				FieldInfo f = fields.Find(x => x.Name == p.Name)
 					?? fields.Find(x => Array.Exists((Serialization.FormerlySerializedAsAttribute[])x.GetCustomAttributes(typeof(Serialization.FormerlySerializedAsAttribute), false), a => a.oldName == p.Name));
-				if (f != null) f.SetValue(o, Read(p.Value, f.FieldType, objRef, null, false));
+				if (f != null) f.SetValue(o, Read(p.Value, f.FieldType, objRef));
 			}
 		}
 
