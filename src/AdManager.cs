@@ -20,11 +20,11 @@ public static class AdManager {
 	/// </summary>
 	public static OnRewardedVideoFinishedEvent onRewardedVideoFinished;
 
-	// Test ad units of the ads SDK.
-	const string bannerAdUnitId = "ca-app-pub-3940256099942544/6300978111";
-	const string interstitialAdUnitId = "ca-app-pub-3940256099942544/1033173712";
-	const string skippableVideoAdUnitId = "ca-app-pub-3940256099942544/8691691433";
-	const string rewardedVideoAdUnitId = "ca-app-pub-3940256099942544/5224354917";
+	// The app's ad units.
+	const string bannerAdUnitId = "banner";
+	const string interstitialAdUnitId = "interstitial";
+	const string skippableVideoAdUnitId = "skippable-video";
+	const string rewardedVideoAdUnitId = "rewarded-video";
 
 	static BannerView banner;
 	static InterstitialAd interstitial;
