@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine's Resources and TextAsset (UnityEngine): reads the shipped Resources/ folder
-// (prefabs as JSON files, text assets as .json/.txt files). Loaded prefabs are assets: not alive until instantiated.
+// (prefabs as JSON files, text assets as .json/.txt files, sprites as .png files). Loaded prefabs are assets: not alive until instantiated.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -35,7 +35,7 @@ namespace UnityEngine
 			foreach (string f in files)
 			{
 				string ext = Path.GetExtension(f);
-				if (ext != ".prefab" && ext != ".json" && ext != ".txt") continue;
+				if (ext != ".prefab" && ext != ".json" && ext != ".txt" && ext != ".png") continue;
 				string rel = Path.GetRelativePath(Root, f);
 				rel = rel.Substring(0, rel.Length - ext.Length).Replace('\\', '/');
 				if (seen.Add(rel) && Load(rel, typeof(T)) is T asset) l.Add(asset);
@@ -65,7 +65,8 @@ namespace UnityEngine
 			if (!text && File.Exists(file + ".prefab")) o = Prefab.Load(File.ReadAllText(file + ".prefab"), Path.GetFileName(path));
 			else if (File.Exists(file + ".json")) o = new TextAsset(File.ReadAllText(file + ".json"));
 			else if (File.Exists(file + ".txt")) o = new TextAsset(File.ReadAllText(file + ".txt"));
-			if (o is TextAsset) o.m_name = Path.GetFileName(path);
+			else if (!text && File.Exists(file + ".png")) o = new Sprite();
+			if (o is TextAsset || o is Sprite) o.m_name = Path.GetFileName(path);
 			if (o != null) cache[key] = o;
 			return o;
 		}
