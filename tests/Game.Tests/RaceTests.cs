@@ -1,0 +1,367 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using FluffyUnderware.Curvy;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>Challenge race (job 18) and multiplayer (job 19), driven through the game scene.</summary>
+public class RaceTests : GameTest
+{
+	// ---- the engine's part: scene objects with the references the scene files hold ----
+
+	internal static T Child<T>(GameObject parent, string name) where T : Component
+	{
+		GameObject go = new GameObject(name);
+		go.transform.SetParent(parent.transform);
+		if (typeof(UnityEngine.EventSystems.UIBehaviour).IsAssignableFrom(typeof(T)) || typeof(T) == typeof(Radar)) go.AddComponent<RectTransform>();
+		return go.GetComponent<T>() ?? go.AddComponent<T>();
+	}
+
+	/// <summary>Calls a message the physics engine sends (OnTriggerEnter, OnCollisionEnter…).</summary>
+	internal static void Send(Component target, string message, object arg)
+	{
+		target.GetType().GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Invoke(target, new[] { arg });
+	}
+
+	internal static bool RunUntil(Func<bool> done, int max = 600, float dt = 0.1f)
+	{
+		for (int i = 0; i < max && !done(); i++) EngineLoop.Frame(dt);
+		return done();
+	}
+
+	static AlphaTransition Splash(GameObject root, string name) { return Child<AlphaTransition>(root, name); }
+
+	/// <summary>The game scene: Gameplay with its UI, challenge panel, one race challenge and the race HUD.</summary>
+	internal static Gameplay BuildGame()
+	{
+		GameObject root = new GameObject("GameScene");
+		root.SetActive(false);
+		Camera cam = Child<Camera>(root, "MainCamera");
+		cam.gameObject.tag = "MainCamera";
+		Gameplay g = root.AddComponent<Gameplay>();
+		g.cameraController = cam.gameObject.AddComponent<EVP.VehicleCameraController>();
+		g.playerCarMarker = g.driverCarMarker = g.thiefCarMarker = g.policeCarMarker = Child<RectTransform>(root, "Marker");
+		g.spawnPoints = new[] { Child<Transform>(root, "Spawn") };
+		g.spawnPoints[0].position = new Vector3(10f, 0f, 20f);
+		g.creditsText = Child<CreditsText>(root, "Credits");
+		g.creditsInfoText = Child<Text>(root, "CreditsInfo");
+		g.creditsInfoPanel = Child<RectTransform>(root, "CreditsInfoPanel");
+		g.creditsAudio = Child<AudioSource>(root, "CreditsAudio");
+		g.radar = Child<Radar>(root, "Radar");
+		g.radar.markerTemplate = Child<Image>(root, "RadarMarker");
+		g.collectableGroups = new CollectableGroup[0];
+		g.photonManager = Child<PhotonManager>(root, "PhotonManager");
+		g.input = Child<VehicleETCInput>(root, "Input");
+		g.map = Child<Map>(root, "Map");
+		g.map.gameObject.AddComponent<RectTransform>();
+		g.infoPanel = Child<RectTransform>(root, "InfoPanel");
+		g.catchingSplashScreen = Splash(root, "Catching");
+		g.escapingPanel = Splash(root, "Escaping");
+		g.carTestEndSplashScreen = Splash(root, "CarTestEnd");
+		g.thiefCatchedSplashScreen = Splash(root, "ThiefCatched");
+		g.thiefEscapedSplashScreen = Splash(root, "ThiefEscaped");
+		g.onLeftRoomSplashScreen = Splash(root, "LeftRoom");
+		g.connectionLoadingPanel = Child<ConnectionLoadingPanel>(root, "Connection");
+
+		ChallengeLoadingPanel loading = g.challengeLoadingPanel = Child<ChallengeLoadingPanel>(root, "ChallengeLoading");
+		loading.fade = loading.gameObject.AddComponent<Fade>();
+		loading.progressBarImage = Child<Image>(loading.gameObject, "Bar");
+
+		RaceHUD hud = g.raceHUD = Child<RaceHUD>(root, "RaceHUD");
+		hud.raceLapsText = Child<Text>(hud.gameObject, "Laps");
+		hud.raceElapsedLapsText = Child<Text>(hud.gameObject, "ElapsedLaps");
+		hud.raceTimeText = Child<Text>(hud.gameObject, "Time");
+		hud.playerPositionText = Child<Text>(hud.gameObject, "Position");
+		hud.lapTimeText = Child<Text>(hud.gameObject, "LapTime");
+		hud.playerElapsedLapsText = Child<Text>(hud.gameObject, "PlayerLaps");
+		hud.messageText = Child<Text>(hud.gameObject, "Message");
+		hud.finalRewardText = Child<Text>(hud.gameObject, "Reward");
+		hud.hideControls = new[] { Child<RectTransform>(root, "Controls") };
+
+		ChallengeManager manager = g.challengeManager = Child<ChallengeManager>(root, "Challenges");
+		manager.loadingPanel = loading;
+		ChallengePanel panel = manager.panel = Child<ChallengePanel>(root, "ChallengePanel");
+		panel.gameObject.AddComponent<Fade>();
+		panel.creditsSound = panel.gameObject.AddComponent<AudioSource>();
+		panel.creditsText = Child<CreditsText>(panel.gameObject, "Credits");
+		panel.creditsButton = Child<Button>(panel.gameObject, "Pay");
+		panel.practiceButton = Child<Button>(panel.gameObject, "Practice");
+		panel.rewardText = Child<Text>(panel.gameObject, "Reward");
+		panel.priceText = Child<Text>(panel.gameObject, "Price");
+		panel.numberText = Child<Text>(panel.gameObject, "Number");
+		panel.rewardedVideoButton = Child<RewardedVideoButton>(panel.gameObject, "Video");
+		panel.creditsButton.onClick.AddListener(panel.CreditsButton_OnClick);
+		panel.practiceButton.onClick.AddListener(panel.PracticeButton_OnClick);
+		panel.rewardedVideoButton.onRewardedVideoFinished.AddListener(panel.OnRewardedVideoButtonEvent);
+
+		ChallengeRace race = Child<ChallengeRace>(manager.gameObject, "Race1");
+		race.sceneName = "RaceTrack1";
+		race.raceHUD = hud;
+		race.trigger = Child<ChallengeTrigger>(race.gameObject, "Trigger");
+		race.trigger.trigger = race.trigger.gameObject.AddComponent<BoxCollider>();
+		manager.challenges = new Challenge[] { race };
+
+		root.SetActive(true);
+		return g;
+	}
+
+	internal class Track { public RaceController controller; public RaceTrackSplit[] splits; public RaceSemaphore semaphore; }
+
+	/// <summary>The race scene: a closed square track, three splits, seven grid slots and the semaphore.</summary>
+	static Track BuildTrack(Scene scene)
+	{
+		GameObject root = new GameObject("RaceTrack");
+		root.sceneHandle = scene.handle;
+		root.SetActive(false);
+		CurvySpline spline = Child<CurvySpline>(root, "Track");
+		spline.Closed = true;
+		foreach (Vector3 p in new[] { new Vector3(0, 0, 0), new Vector3(0, 0, 100), new Vector3(100, 0, 100), new Vector3(100, 0, 0) })
+			Child<CurvySplineSegment>(spline.gameObject, "CP").transform.localPosition = p;
+		Track t = new Track();
+		RaceController rc = t.controller = root.AddComponent<RaceController>();
+		rc.track = rc.alternativeTrack = spline;
+		rc.onInit = new RaceController.RaceControllerEvent();
+		rc.onRaceStart = new RaceController.RaceControllerEvent();
+		rc.onRaceEnd = new RaceController.RaceControllerEvent();
+		rc.onRaceStartLap = new RaceController.RaceControllerEvent();
+		rc.onCountdown = new RaceController.RaceControllerCountdownEvent();
+		rc.onDriverRaceEnd = new RaceController.RaceControllerDriverEvent();
+		t.splits = rc.splits = Enumerable.Range(0, 3).Select(i =>
+		{
+			RaceTrackSplit s = Child<RaceTrackSplit>(root, "Split" + i);
+			s.coll = s.gameObject.AddComponent<BoxCollider>();
+			s.onEnter = new RaceTrackSplit.RaceTrackSplitEvent();
+			return s;
+		}).ToArray();
+		rc.gridPositions = Enumerable.Range(0, 7).Select(i =>
+		{
+			RaceTrackGridPosition p = Child<RaceTrackGridPosition>(root, "Grid" + i);
+			p.transform.position = new Vector3(0f, 0f, 60f - 5f * i);
+			return p;
+		}).ToArray();
+		t.semaphore = root.AddComponent<RaceSemaphore>();
+		t.semaphore.raceController = rc;
+		t.semaphore.firstLightsRow = new[] { new GameObject("L1") };
+		t.semaphore.secondLightsRow = new[] { new GameObject("L2") };
+		t.semaphore.thirdLightsRow = new[] { new GameObject("L3") };
+		root.SetActive(true);
+		return t;
+	}
+
+	Gameplay game;
+	Track track;
+
+	void StartGame(AppConst.GameMode mode, string car)
+	{
+		PlayerPrefsObject.selectedCar(car);
+		OnSceneLoaded((scene, loadMode) =>
+		{
+			if (scene.name == GameScene.sceneName) game = BuildGame();
+			if (scene.name == "RaceTrack1") track = BuildTrack(scene);
+		});
+		GameScene.LoadSceneAsync(mode);
+		Assert.True(RunUntil(() => game != null && game.playerCar != null, 100));
+	}
+
+	static Collider Body(Car car) { return car.GetComponentInChildren<BoxCollider>(); }
+
+	void Drive(RaceTrackSplit[] splits, Car car, int laps)
+	{
+		Send(splits[0], "OnTriggerEnter", Body(car));
+		for (int lap = 0; lap < laps; lap++)
+			foreach (int i in new[] { 1, 2, 0 }) { Send(splits[i], "OnTriggerEnter", Body(car)); Frames(1); }
+	}
+
+	ChallengePanel panel { get { return game.challengeManager.panel; } }
+	ChallengeRace race { get { return (ChallengeRace)game.challengeManager.challenges[0]; } }
+
+	void EnterZone() { Send(race.trigger, "OnTriggerEnter", Body(game.playerCar)); Frames(5); }
+
+	void StartRace(Action click)
+	{
+		track = null;
+		click();
+		Assert.True(RunUntil(() => track != null && track.controller.raceState == RaceController.RaceState.Racing));
+	}
+
+	void ExitRace()
+	{
+		panel.ExitButton_OnClick();
+		Assert.True(RunUntil(() => !SceneManager.GetSceneByName("RaceTrack1").isLoaded && !game.challengeLoadingPanel.gameObject.activeSelf));
+	}
+
+	static GameSettings.GameLevel SavedLevel() { return PlayerPrefsHelper.GetObject<GameSettings.GameLevel>("challengeRaceGameLevel"); }
+
+	[Theory]
+	[InlineData(1, 1150, true, "155")]
+	[InlineData(3, 955, true, "155")]
+	[InlineData(4, 910, false, "145")]
+	[InlineData(7, 850, false, "145")]
+	public void ChallengeRace_PaidRacePaysByPlaceSavesLevelAndRestoresCar(int place, int credits, bool won, string nextPrice)
+	{
+		PlayerPrefsObject.credits(1000);
+		StartGame(AppConst.GameMode.Challenge, "Hatchback");
+		Car car = game.playerCar;
+		Frames(5);
+		Vector3 start = car.transform.position;
+
+		EnterZone();
+		// Level 0.5 (10 of 20) for a class C car: price 100 + 50, reward twice that.
+		Assert.True(panel.gameObject.activeSelf);
+		Assert.Equal(("150", "300", "1/1"), (panel.priceText.text, panel.rewardText.text, panel.numberText.text));
+
+		StartRace(panel.creditsButton.onClick.Invoke);
+		Assert.Equal(850, PlayerPrefsObject.credits());
+		RaceController rc = track.controller;
+		Assert.Equal(7, rc.raceDrivers.Count);
+		Assert.All(rc.raceDrivers, d => Assert.False(d.carRigidbody.isKinematic));
+		Assert.False(car.input.disabledCarControls);
+		Assert.True(game.raceHUD.gameObject.activeSelf);
+		Assert.False(track.semaphore.firstLightsRow[0].activeSelf);
+
+		foreach (RaceDriver ahead in rc.raceDrivers.Where(d => !d.isPlayer).Take(place - 1)) Drive(track.splits, ahead.GetComponent<Car>(), 3);
+		Drive(track.splits, car, 3);
+		Assert.Equal(RaceController.RaceState.Finish, rc.raceState);
+		Assert.Equal(place, rc.playerRaceDriver.finalPosition);
+		Assert.Equal("P0" + place, game.raceHUD.playerPositionText.text);
+		Assert.True(game.raceHUD.finalRewardText.gameObject.activeSelf);
+
+		ExitRace();
+		Assert.Equal(credits, PlayerPrefsObject.credits());
+		Assert.Equal(("0.50", won), (SavedLevel().level, SavedLevel().won));
+		Assert.Equal(start, car.transform.position);
+		Assert.Empty(UnityEngine.Object.FindObjectsOfType<RaceDriver>());
+		Assert.False(game.raceHUD.gameObject.activeSelf);
+
+		// The saved result moves the level by 1/20: the next price follows.
+		EnterZone();
+		Assert.Equal(nextPrice, panel.priceText.text);
+	}
+
+	[Fact]
+	public void ChallengeRace_TooFewCreditsBlockPay_VideoRacesFree_EarlyExitAndPracticePayNothing()
+	{
+		PlayerPrefsObject.credits(100);
+		AdManager.disabledAds = false;
+		StartGame(AppConst.GameMode.Challenge, "Hatchback");
+		EnterZone();
+		panel.creditsButton.onClick.Invoke();
+		Frames(10);
+		Assert.Null(track);
+
+		StartRace(panel.rewardedVideoButton.GetComponent<Button>().onClick.Invoke);
+		Assert.Equal(7, track.controller.raceDrivers.Count);
+		Assert.Equal("|03", game.raceHUD.raceLapsText.text);
+		ExitRace();
+		Assert.Equal(100, PlayerPrefsObject.credits());
+		Assert.Null(SavedLevel());
+
+		EnterZone();
+		StartRace(panel.practiceButton.onClick.Invoke);
+		Assert.Single(track.controller.raceDrivers);
+		Assert.Equal("|--", game.raceHUD.raceLapsText.text);
+		Drive(track.splits, game.playerCar, 3);
+		Assert.Equal(RaceController.RaceState.Racing, track.controller.raceState);
+		ExitRace();
+		Assert.Equal(100, PlayerPrefsObject.credits());
+		Assert.Null(SavedLevel());
+	}
+
+	[Fact]
+	public void Multiplayer_CreatesRoomSpawnsNetworkCarSyncsRemoteAndTriesAgainAfterLeaving()
+	{
+		try
+		{
+			StartGame(AppConst.GameMode.Multiplayer, "PoliceSedan");
+			Car car = game.playerCar;
+			Assert.True(PhotonNetwork.inRoom && car.photonView.isMine);
+			Assert.Equal(Car.Mode.Player, car.mode);
+			Assert.False(game.connectionLoadingPanel.gameObject.activeSelf);
+			Assert.True(game.radar.gameObject.activeSelf);
+
+			// Another client's copy of this car: PUN instantiates it there and feeds it the owner's stream.
+			Car remote = UnityEngine.Object.Instantiate(GameSettings.GetCarPrefab("PoliceSedan"));
+			remote.carPhotonViewManager.OnPhotonInstantiate(new PhotonMessageInfo());
+			Assert.Equal((Car.Mode.Remote, "PoliceSedan"), (remote.mode, remote.name));
+			car.transform.position = new Vector3(30f, 0.4f, 40f);
+			car.controller.throttleInput = 1f;
+			car.controller.steerInput = -0.5f;
+			PhotonStream w = new PhotonStream(true, null);
+			car.carPhotonViewManager.OnPhotonSerializeView(w, new PhotonMessageInfo());
+			remote.carPhotonViewManager.OnPhotonSerializeView(new PhotonStream(false, w.ToArray()), new PhotonMessageInfo());
+			float before = Vector3.Distance(remote.transform.position, car.transform.position);
+			Frames(30);
+			Assert.Equal((1f, -0.5f), (remote.controller.throttleInput, remote.controller.steerInput));
+			Assert.True(Vector3.Distance(remote.transform.position, car.transform.position) < before / 2f);
+
+			// Siren button and pause on the owner; the RPCs arrive on the copy.
+			game.TogglePoliceSiren();
+			Assert.True(car.policeSiren.isPlaying);
+			remote.photonView.RPC("TogglePoliceSirenRPC", PhotonTargets.All, true);
+			Assert.True(remote.policeSiren.isPlaying);
+			game.OnPaused(true);
+			remote.photonView.RPC("PausedRPC", PhotonTargets.All, true);
+			Assert.False(remote.gameObject.activeSelf);
+			remote.photonView.RPC("PausedRPC", PhotonTargets.All, false);
+			Assert.True(remote.gameObject.activeSelf);
+
+			// The connection drops: the left-room splash; "try again" reloads the scene and joins again.
+			PhotonNetwork.Disconnect();
+			Frames(10);
+			Assert.True(game.onLeftRoomSplashScreen.shown);
+			Gameplay first = game;
+			game.OnLeftRoomSplashScreen_TryAgain();
+			Assert.True(RunUntil(() => game != first && game.playerCar != null, 100));
+			Assert.True(PhotonNetwork.inRoom);
+		}
+		finally
+		{
+			PhotonNetwork.Disconnect();
+			Frames(2);
+		}
+	}
+
+	static RaceDriver Driver(RaceController rc, int grid)
+	{
+		GameObject go = new GameObject("Driver" + grid);
+		go.AddComponent<BoxCollider>();
+		RaceDriver d = go.AddComponent<RaceDriver>();
+		d.SetDriver(grid, "D" + grid, true, null, rc.track, 1, go.AddComponent<Rigidbody>(), go.transform, null, rc.gridDistance);
+		rc.AddDriver(d);
+		rc.onRaceStart.AddListener(d.StartRace);
+		return d;
+	}
+
+	[Fact]
+	public void RaceRules_LapsCountOnlyInSplitOrder_PositionsFollowDistanceThenFinishOrder()
+	{
+		Track t = BuildTrack(SceneManager.GetActiveScene());
+		RaceController rc = t.controller;
+		RaceTrackSplit[] s = t.splits;
+		rc.laps = 1;
+		RaceDriver a = Driver(rc, 1), b = Driver(rc, 2), c = Driver(rc, 3);
+		rc.Init();
+		Frames(1);
+		rc.StartRace();
+		Frames(1);
+		a.transform.position += Vector3.forward * 20f;
+		c.transform.position += Vector3.forward * 40f;
+		Frames(2);
+		Assert.Equal((2, 3, 1), (a.position, b.position, c.position));
+
+		Send(s[1], "OnTriggerEnter", b.GetComponent<Collider>());
+		Assert.Equal(0, b.lap);
+		Send(s[0], "OnTriggerEnter", b.GetComponent<Collider>());
+		Assert.Equal(1, b.lap);
+		Send(s[2], "OnTriggerEnter", b.GetComponent<Collider>());
+		Send(s[0], "OnTriggerEnter", b.GetComponent<Collider>());
+		Assert.Equal(1, b.lap);
+		foreach (int i in new[] { 1, 2, 0 }) Send(s[i], "OnTriggerEnter", b.GetComponent<Collider>());
+		Assert.Equal((2, RaceController.RaceState.Finish, 1), (b.lap, rc.raceState, b.finalPosition));
+		Frames(1);
+		Assert.Equal((3, 1, 2), (a.position, b.position, c.position));
+	}
+}
