@@ -8,20 +8,6 @@ namespace FluffyUnderware.Curvy
 	{
 		[SerializeField] List<CurvySplineSegment> m_ControlPoints = new List<CurvySplineSegment>();
 
-		public List<CurvySplineSegment> ControlPointsList { get { return m_ControlPoints; } }
-
-		public void AddControlPoints (params CurvySplineSegment[] controlPoints)
-		{
-			foreach (CurvySplineSegment cp in controlPoints)
-			{
-				if (!m_ControlPoints.Contains(cp))
-				{
-					m_ControlPoints.Add(cp);
-				}
-				cp.Connection = this;
-			}
-		}
-
 		/// <summary>A new list of the connected control points except source.</summary>
 		public List<CurvySplineSegment> OtherControlPoints (CurvySplineSegment source)
 		{

@@ -1,3 +1,4 @@
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -8,20 +9,27 @@ public class BootTests : GameTest
 	[Fact]
 	public void AppStart_LoaderHoldsMenuUntilDatabaseAndTimeAreDone()
 	{
+		// A new app session: AppManager.Init has not run yet.
+		typeof(Bootstrapper).GetField("initializedOnce", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
 		Image bar = null;
 		Build<LoadingPanel>("LoadingPanel", p => p.progressBarImage = bar = p.gameObject.AddComponent<Image>());
 		ProjectAppManager app = Build<ProjectAppManager>("Boot", a => a.firebaseDatabaseName = "project_data");
-		app.gameObject.AddComponent<Bootstrapper>();
 		app.gameObject.AddComponent<Loader>();
 
-		Frames(4);
-		// The scene has reached its 0.9 hold point; the boot's lookups finish on AppManager's Start.
-		Assert.True(ProjectAppManager.databaseDone && ProjectAppManager.nowDone);
-		Assert.True(AppConst.projectData.loaded);
+		// Without the boot's lookups the menu scene holds at its 0.9 point.
+		Frames(10);
+		Assert.NotEqual("MenuScene", SceneManager.GetActiveScene().name);
+		Assert.Equal(0.9f, bar.fillAmount, 3);
+
+		PlayerPrefsObject.volume(0.25f);
+		Time.timeScale = 0f;
+		app.gameObject.AddComponent<Bootstrapper>();
 		Frames(3);
 
+		Assert.True(AppConst.projectData.loaded && AppConst.projectData.isLastVersion);
 		Assert.Equal("MenuScene", SceneManager.GetActiveScene().name);
 		Assert.Equal(1f, bar.fillAmount);
 		Assert.Equal(1f, Time.timeScale);
+		Assert.Equal(0.25f, AudioListener.volume);
 	}
 }

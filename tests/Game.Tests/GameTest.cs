@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.SceneManagement;
@@ -21,6 +22,13 @@ public abstract class GameTest : IDisposable
 		Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Environment.ProcessId);
 		PlayerPrefs.DeleteAll();
 		Time.timeScale = 1f;
+		// The saved-state object keeps read values in memory; the prefs file was just emptied.
+		PlayerPrefsObject.Reset();
+		AdManager.disabledAds = false;
+		AppConst.projectData = new ProjectData();
+		// A scene load the last test left pending finishes, with its handler gone; the test starts in Boot.
+		SceneManager.LoadScene("Boot");
+		Frames(5);
 	}
 
 	public void Dispose()
@@ -49,5 +57,27 @@ public abstract class GameTest : IDisposable
 		if (setUp != null) setUp(component);
 		go.SetActive(true);
 		return component;
+	}
+
+	/// <summary>A child object with one component; ui gives it a RectTransform (UI components get one anyway).</summary>
+	protected static T Child<T>(GameObject parent, string name, bool ui = false) where T : Component
+	{
+		GameObject go = new GameObject(name);
+		go.transform.SetParent(parent.transform, false);
+		if (ui || typeof(UnityEngine.EventSystems.UIBehaviour).IsAssignableFrom(typeof(T))) go.AddComponent<RectTransform>();
+		return go.AddComponent<T>();
+	}
+
+	/// <summary>Calls a message the engine sends (OnTriggerEnter, OnCollisionEnter, OnPreCull…); its exceptions fail the test.</summary>
+	protected static void Send(Component target, string message, params object[] args)
+	{
+		target.GetType().GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Invoke(target, args);
+	}
+
+	/// <summary>Runs frames until done holds, max frames at the most; says whether it holds.</summary>
+	protected static bool RunUntil(Func<bool> done, int max = 600, float dt = 0.1f)
+	{
+		for (int i = 0; i < max && !done(); i++) EngineLoop.Frame(dt);
+		return done();
 	}
 }

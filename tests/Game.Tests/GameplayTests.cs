@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using EVP;
-using FluffyUnderware.Curvy;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -11,97 +10,20 @@ using Xunit;
 /// The game scene (jobs 15-17 and 20-23): the engine's part builds the scene's objects with the
 /// references Gameplay reads when GameScene loads, then runs frames.
 /// </summary>
-public class GameplayTests : GameTest
+public class GameplayTests : GameSceneTest
 {
 	Gameplay gameplay;
-	GameManager gameManager;
-	VehicleCameraController cameraController;
-	VehicleETCInput input;
 	Action<Gameplay, GameObject> setUp;
+	GameManager gameManager { get { return gameplay.gameManager; } }
+	VehicleCameraController cameraController { get { return gameplay.cameraController; } }
+	VehicleETCInput input { get { return gameplay.input; } }
 
 	public GameplayTests()
 	{
-		// The saved-state object keeps read values in memory; the prefs file was emptied by the base.
-		PlayerPrefsObject.Reset();
-		Frames(5);
-		OnSceneLoaded((scene, mode) => { if (scene.name == GameScene.sceneName) BuildGameScene(); });
+		OnSceneLoaded((scene, mode) => { if (scene.name == GameScene.sceneName) gameplay = BuildGameScene(scene, setUp); });
 	}
 
 	// ---- the engine's part ----
-
-	static T Child<T>(GameObject parent, string name, bool ui = false) where T : Component
-	{
-		GameObject go = new GameObject(name);
-		go.transform.SetParent(parent.transform, false);
-		if (ui) go.AddComponent<RectTransform>();
-		return go.AddComponent<T>();
-	}
-
-	static CurvySpline Spline(GameObject root, string name, params Vector3[] points)
-	{
-		CurvySpline spline = Child<CurvySpline>(root, name);
-		foreach (Vector3 p in points) Child<CurvySplineSegment>(spline.gameObject, "CP").transform.position = p;
-		return spline;
-	}
-
-	// The game scene as saved: the player spawns at the origin facing +z, one police car patrols
-	// 30 m ahead, the thief's route runs 10 m ahead.
-	void BuildGameScene()
-	{
-		GameObject root = new GameObject("GameScene");
-		root.SetActive(false);
-		Camera camera = Child<Camera>(root, "MainCamera");
-		camera.gameObject.tag = "MainCamera";
-		cameraController = camera.gameObject.AddComponent<VehicleCameraController>();
-		Gameplay g = gameplay = Child<Gameplay>(root, "Gameplay");
-		g.cameraController = cameraController;
-		g.playerCarMarker = Child<RectTransform>(root, "PlayerMarker");
-		g.driverCarMarker = Child<RectTransform>(root, "DriverMarker");
-		g.thiefCarMarker = Child<RectTransform>(root, "ThiefMarker");
-		g.policeCarMarker = Child<RectTransform>(root, "PoliceMarker");
-		g.policeSirenButton = Child<RectTransform>(root, "SirenButton");
-		g.spawnPoints = new[] { Child<Transform>(root, "SpawnPoint") };
-		g.creditsText = Child<CreditsText>(root, "Credits", true);
-		g.creditsInfoPanel = Child<RectTransform>(root, "CreditsInfo");
-		g.creditsInfoText = Child<Text>(g.creditsInfoPanel.gameObject, "Text", true);
-		g.creditsAudio = Child<AudioSource>(root, "CreditsAudio");
-		g.radar = Child<Radar>(root, "Radar", true);
-		g.radar.markerTemplate = Child<Image>(root, "RadarMarker", true);
-		g.collectableGroups = new CollectableGroup[0];
-		g.gameManager = gameManager = Child<GameManager>(root, "GameManager");
-		gameManager.gameplay = g;
-		gameManager.pausePanel = Child<RectTransform>(root, "PausePanel").gameObject;
-		gameManager.atlasMaterial = new Material();
-		gameManager.mipmapsAtlasTexture = new Texture2D(1, 1);
-		gameManager.noMipmapsAtlasTexture = new Texture2D(1, 1);
-		g.input = input = Child<VehicleETCInput>(root, "Input");
-		input.cameraController = cameraController;
-		input.joystickControls = Child<Transform>(root, "Joystick").gameObject;
-		input.buttonsControls = Child<Transform>(root, "Buttons").gameObject;
-		g.map = Child<Map>(root, "Map", true);
-		g.infoPanel = Child<RectTransform>(root, "InfoPanel");
-		g.patrolCircuits = new[] { Spline(root, "PatrolCircuit", new Vector3(0f, 0f, 30f), new Vector3(4f, 0f, 30f)) };
-		g.mainSpline = Spline(root, "MainSpline", new Vector3(0f, 0f, 10f), new Vector3(5f, 0f, 10f));
-		g.catchingSplashScreen = Child<AlphaTransition>(root, "CatchingSplash");
-		g.escapingPanel = Child<AlphaTransition>(root, "EscapingPanel");
-		g.thiefCatchedSplashScreen = Child<AlphaTransition>(root, "ThiefCatchedSplash");
-		g.thiefEscapedSplashScreen = Child<AlphaTransition>(root, "ThiefEscapedSplash");
-		g.carTestEndSplashScreen = Child<AlphaTransition>(root, "CarTestEndSplash");
-		g.onLeftRoomSplashScreen = Child<AlphaTransition>(root, "LeftRoomSplash");
-		g.barricades = new Barricade[0];
-		g.policeCarsNum = 1;
-		g.thiefStaminiaBar = Child<StaminiaBar>(root, "StaminiaBar");
-		g.thiefStaminiaBar.fillImage = Child<Image>(g.thiefStaminiaBar.gameObject, "Fill", true);
-		g.connectionLoadingPanel = Child<ConnectionLoadingPanel>(root, "ConnectionLoading");
-		g.connectionLoadingPanel.progressBarImage = Child<Image>(g.connectionLoadingPanel.gameObject, "Bar", true);
-		g.challengeLoadingPanel = Child<ChallengeLoadingPanel>(root, "ChallengeLoading");
-		g.challengeManager = Child<ChallengeManager>(root, "ChallengeManager");
-		g.challengeManager.gameObject.SetActive(false);
-		g.raceHUD = Child<RaceHUD>(root, "RaceHUD");
-		g.raceHUD.gameObject.SetActive(false);
-		if (setUp != null) setUp(g, root);
-		root.SetActive(true);
-	}
 
 	Gameplay StartGame(AppConst.GameMode mode, Action<Gameplay, GameObject> sceneSetUp = null)
 	{
@@ -329,7 +251,7 @@ public class GameplayTests : GameTest
 		Assert.Equal(11000.ToString("N0", LocalizationHelper.cultureInfo), gameplay.creditsText.text);
 
 		CollectableItem coin = gold.GetComponentsInChildren<CollectableItem>()[1];
-		coin.Send("OnTriggerEnter", player.GetComponentInChildren<Collider>());
+		Send(coin, "OnTriggerEnter", player.GetComponentInChildren<Collider>());
 		Frames(1);
 		Assert.True(coin == null);
 		Assert.Equal(11500, PlayerPrefsObject.credits());
@@ -403,12 +325,12 @@ public class GameplayTests : GameTest
 		// Out of bounds: the car is stopped and put back at the origin; anything else is removed.
 		player.transform.position = new Vector3(900f, -40f, 900f);
 		player.controller.cachedRigidbody.velocity = Vector3.down * 20f;
-		bounds.Send("OnTriggerExit", player.GetComponentInChildren<Collider>());
+		Send(bounds, "OnTriggerExit", player.GetComponentInChildren<Collider>());
 		Assert.Equal(Vector3.up * 1.5f, player.transform.position);
 		Assert.Equal(Vector3.zero, player.controller.cachedRigidbody.velocity);
 		Assert.Equal(0f, player.controller.steerInput);
 		BoxCollider junk = new GameObject("Junk").AddComponent<BoxCollider>();
-		bounds.Send("OnTriggerEnter", junk);
+		Send(bounds, "OnTriggerEnter", junk);
 		Frames(1);
 		Assert.True(junk == null);
 	}
@@ -427,7 +349,7 @@ public class GameplayTests : GameTest
 		{
 			Func<HUD.Type, Text> hud = type =>
 			{
-				Text text = Child<Text>(root, type.ToString(), true);
+				Text text = Child<Text>(root, type.ToString());
 				HUD h = text.gameObject.AddComponent<HUD>();
 				h.gameplay = g;
 				h.type = type;
@@ -470,10 +392,8 @@ public class GameplayTests : GameTest
 	public void ConnectionLoadingPanel_ShownFromZeroWhileConnecting_HiddenOnceInARoom()
 	{
 		SelectCar("Hatchback");
-		setUp = (g, root) => g.photonManager = Child<PhotonManager>(root, "PhotonManager");
 		GameScene.LoadSceneAsync(AppConst.GameMode.Multiplayer);
-		for (int i = 0; i < 10 && (gameplay == null || !gameplay.connectionLoadingPanel.gameObject.activeSelf); i++) Frames(1);
-		Assert.True(gameplay.connectionLoadingPanel.gameObject.activeSelf);
+		Assert.True(RunUntil(() => gameplay != null && gameplay.connectionLoadingPanel.gameObject.activeSelf, 10, 1f / 30f));
 		Assert.Equal(0f, gameplay.connectionLoadingPanel.progressBarValue);
 		Assert.Null(gameplay.playerCar);
 		Frames(10);
@@ -510,66 +430,6 @@ public class GameplayTests : GameTest
 		Assert.Equal(-1f, a.marker.rectTransform.right.x, 3);
 		Assert.Equal(-1f, b.marker.rectTransform.right.y, 3);
 		Assert.True(camera.enabled);
-	}
-
-	[Fact]
-	public void RaceHudAndSemaphore_FollowTheCountdown()
-	{
-		Func<string, Text> text = name => Build<Text>(name, t => t.gameObject.AddComponent<RectTransform>());
-		RaceController race = Build<RaceController>("Race", r =>
-		{
-			r.onInit = new RaceController.RaceControllerEvent();
-			r.onCountdown = new RaceController.RaceControllerCountdownEvent();
-			r.onRaceStart = new RaceController.RaceControllerEvent();
-			r.onRaceEnd = new RaceController.RaceControllerEvent();
-			r.onRaceStartLap = new RaceController.RaceControllerEvent();
-			r.onDriverRaceEnd = new RaceController.RaceControllerDriverEvent();
-		});
-		GameObject[][] rows = Enumerable.Range(0, 3).Select(i => new[] { new GameObject("Light" + i) }).ToArray();
-		Build<RaceSemaphore>("Semaphore", s =>
-		{
-			s.raceController = race;
-			s.firstLightsRow = rows[0];
-			s.secondLightsRow = rows[1];
-			s.thirdLightsRow = rows[2];
-		});
-		RectTransform controls = Build<RectTransform>("Controls");
-		RaceHUD hud = Build<RaceHUD>("RaceHUD", h =>
-		{
-			h.raceLapsText = text("Laps");
-			h.raceElapsedLapsText = text("ElapsedLaps");
-			h.raceTimeText = text("Time");
-			h.playerPositionText = text("Position");
-			h.lapTimeText = text("LapTime");
-			h.playerElapsedLapsText = text("PlayerLaps");
-			h.messageText = text("Message");
-			h.finalRewardText = text("Reward");
-			h.hideControls = new[] { controls };
-		});
-		RaceDriver driver = Build<RaceDriver>("Driver", d =>
-		{
-			d.gridPosition = 2;
-			d.isPlayer = true;
-			d.positionSensorTransform = d.transform;
-			d.track = Build<CurvySpline>("Track", s => Child<CurvySplineSegment>(s.gameObject, "CP"));
-		});
-		hud.SetRaceController(race, driver);
-		Assert.False(controls.gameObject.activeSelf);
-		Assert.Equal("|03", hud.raceLapsText.text);
-		Assert.Equal("P03", hud.playerPositionText.text);
-		Frames(1);
-
-		race.StartCountdown(3);
-		Frames(3, 1f);
-		Assert.Equal(new[] { true, false, false }, rows.Select(r => r[0].activeSelf));
-		Assert.Equal("3", hud.messageText.text);
-		Frames(2, 1f);
-		Assert.Equal(new[] { true, true, true }, rows.Select(r => r[0].activeSelf));
-		Assert.Equal("1", hud.messageText.text);
-		Frames(3, 1f);
-		Assert.Equal(RaceController.RaceState.Racing, race.raceState);
-		Assert.Equal(new[] { false, false, false }, rows.Select(r => r[0].activeSelf));
-		Assert.Equal(string.Empty, hud.messageText.text);
 	}
 
 	// ---- issue 9 fixes and the rules these jobs rest on ----
@@ -675,9 +535,9 @@ public class GameplayTests : GameTest
 		CollectableGroup groupA = Coins(null, a, 2), groupB = Coins(null, b, 1);
 		groupA.collector = groupB.collector = collector;
 		CollectableItem stranger = groupA.GetComponentsInChildren<CollectableItem>()[1];
-		stranger.Send("OnTriggerEnter", new GameObject("Other").AddComponent<BoxCollider>());
-		groupA.GetComponentsInChildren<CollectableItem>()[0].Send("OnTriggerEnter", body);
-		groupB.GetComponentsInChildren<CollectableItem>()[0].Send("OnTriggerEnter", body);
+		Send(stranger, "OnTriggerEnter", new GameObject("Other").AddComponent<BoxCollider>());
+		Send(groupA.GetComponentsInChildren<CollectableItem>()[0], "OnTriggerEnter", body);
+		Send(groupB.GetComponentsInChildren<CollectableItem>()[0], "OnTriggerEnter", body);
 		Frames(1);
 		Assert.True(stranger != null);
 
@@ -717,7 +577,6 @@ public class GameplayTests : GameTest
 	[InlineData(true, 1, 3, false)]
 	public void Exit_AdCycle_ThreeSkippableVideosThenARewardedOne(bool disabledAds, int count, int expected, bool rewarded)
 	{
-		AdManager.disabledAds = false;
 		if (AdManager.LastScheduledAdsWasVideo()) AdManager.ShowScheduledAd();
 		SelectCar("Hatchback");
 		StartGame(AppConst.GameMode.Thief);

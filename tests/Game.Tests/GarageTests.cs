@@ -10,7 +10,7 @@ using Xunit;
 /// Garage jobs (browse and select, buy, test-drive, gifts, rewards, daily rewards) and bulk car settings.
 /// The garage and game scenes are built from sceneLoaded as the scene files would hold them.
 /// </summary>
-public class GarageTests : GameTest
+public class GarageTests : GameSceneTest
 {
 	Garage garage;
 	Gameplay gameplay;
@@ -21,12 +21,10 @@ public class GarageTests : GameTest
 
 	public GarageTests()
 	{
-		PlayerPrefsObject.Reset(); // its cached values outlive the emptied prefs
-		AppConst.projectData = new ProjectData { fb_share_link_enable = true };
-		AdManager.disabledAds = false;
+		AppConst.projectData.fb_share_link_enable = true;
 		OnSceneLoaded((scene, mode) => {
 			if (scene.name == GarageScene.sceneName) BuildGarage(scene);
-			else if (scene.name == GameScene.sceneName && GameScene.gameMode == AppConst.GameMode.CarTest) BuildGameScene(scene);
+			else if (scene.name == GameScene.sceneName && GameScene.gameMode == AppConst.GameMode.CarTest) gameplay = BuildGameScene(scene);
 		});
 	}
 
@@ -294,31 +292,9 @@ public class GarageTests : GameTest
 		return GameSettings.GetCarSetting(car).currentState;
 	}
 
-	/// <summary>The scene's objects under one root that wakes when all references are set; the root belongs to the loaded scene.</summary>
-	void Begin(Scene scene)
-	{
-		GameObject go = new GameObject(scene.name);
-		go.SetActive(false);
-		go.sceneHandle = scene.handle;
-		root = go.transform;
-	}
+	GameObject Obj(string name, Transform parent = null) { return Add<RectTransform>(name, parent).gameObject; }
 
-	GameObject Obj(string name, Transform parent = null)
-	{
-		GameObject go = new GameObject(name);
-		go.AddComponent<RectTransform>();
-		go.transform.SetParent(parent ?? root, false);
-		return go;
-	}
-
-	T Add<T>(string name, Transform parent = null) where T : Component { return Obj(name, parent).AddComponent<T>(); }
-
-	T Idle<T>(string name) where T : Component
-	{
-		GameObject go = Obj(name);
-		go.SetActive(false);
-		return go.AddComponent<T>();
-	}
+	T Add<T>(string name, Transform parent = null) where T : Component { return Child<T>((parent ?? root).gameObject, name, true); }
 
 	Button Btn(string name, UnityAction click)
 	{
@@ -340,9 +316,12 @@ public class GarageTests : GameTest
 		return d;
 	}
 
+	/// <summary>The garage's objects under one root that wakes when all references are set; the root belongs to the loaded scene.</summary>
 	void BuildGarage(Scene scene)
 	{
-		Begin(scene);
+		root = new GameObject(scene.name).transform;
+		root.gameObject.SetActive(false);
+		root.gameObject.sceneHandle = scene.handle;
 		Garage g = garage = Add<Garage>("Garage");
 		g.spawnTransform = Obj("Spawn").transform;
 		g.objectToSwitchAboutMode = new[] { Obj("Backdrop") };
@@ -385,37 +364,6 @@ public class GarageTests : GameTest
 		dailyInvite.button.onClick.AddListener(dailyInvite.InviteFriends);
 		dailyVideo = Daily<DailyRewardedVideoButton>("dailyVideo", g.DailyRewardedVideoButton_OnSucceed);
 		dailyVideo.button.onClick.AddListener(dailyVideo.ShowRewardedVideo);
-		root.gameObject.SetActive(true);
-	}
-
-	void BuildGameScene(Scene scene)
-	{
-		Begin(scene);
-		Gameplay p = gameplay = Add<Gameplay>("Gameplay");
-		p.catchingSplashScreen = Add<AlphaTransition>("Catching");
-		p.escapingPanel = Add<AlphaTransition>("Escaping");
-		p.thiefCatchedSplashScreen = Add<AlphaTransition>("ThiefCatched");
-		p.thiefEscapedSplashScreen = Add<AlphaTransition>("ThiefEscaped");
-		p.carTestEndSplashScreen = Add<AlphaTransition>("CarTestEnd");
-		p.onLeftRoomSplashScreen = Add<AlphaTransition>("LeftRoom");
-		p.connectionLoadingPanel = Add<ConnectionLoadingPanel>("Connection");
-		p.challengeLoadingPanel = Add<ChallengeLoadingPanel>("ChallengeLoading");
-		p.creditsInfoPanel = Obj("CreditsInfo").GetComponent<RectTransform>();
-		p.raceHUD = Idle<RaceHUD>("RaceHUD");
-		p.challengeManager = Idle<ChallengeManager>("Challenge");
-		p.radar = Add<Radar>("Radar");
-		p.spawnPoints = new[] { Obj("Spawn").transform };
-		p.playerCarMarker = Obj("PlayerMarker").GetComponent<RectTransform>();
-		p.map = Add<Map>("Map");
-		p.input = Add<VehicleETCInput>("Input");
-		p.cameraController = Add<EVP.VehicleCameraController>("Camera");
-		p.collectableGroups = new CollectableGroup[0];
-		GameManager m = p.gameManager = Add<GameManager>("GameManager");
-		m.gameplay = p;
-		m.pausePanel = Obj("Pause");
-		m.atlasMaterial = new Material();
-		m.mipmapsAtlasTexture = new Texture2D(1, 1);
-		m.noMipmapsAtlasTexture = new Texture2D(1, 1);
 		root.gameObject.SetActive(true);
 	}
 }

@@ -16,13 +16,6 @@ public abstract class MenuGameTest : GameTest, IDisposable
 	protected Menu menu;
 	protected bool panelShownOnMenuAwake;
 
-	protected MenuGameTest()
-	{
-		PlayerPrefsObject.Reset();
-		AdManager.disabledAds = false;
-		AppConst.projectData = new ProjectData();
-	}
-
 	public new void Dispose()
 	{
 		AdManager.disabledAds = false;

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using FluffyUnderware.Curvy;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -8,81 +7,15 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>Challenge race (job 18) and multiplayer (job 19), driven through the game scene.</summary>
-public class RaceTests : GameTest
+public class RaceTests : GameSceneTest
 {
 	// ---- the engine's part: scene objects with the references the scene files hold ----
 
-	internal static T Child<T>(GameObject parent, string name) where T : Component
+	/// <summary>The game scene's challenge pieces: the challenge panel and one race challenge; the player spawns aside.</summary>
+	static void AddChallenge(Gameplay g, GameObject root)
 	{
-		GameObject go = new GameObject(name);
-		go.transform.SetParent(parent.transform);
-		if (typeof(UnityEngine.EventSystems.UIBehaviour).IsAssignableFrom(typeof(T)) || typeof(T) == typeof(Radar)) go.AddComponent<RectTransform>();
-		return go.GetComponent<T>() ?? go.AddComponent<T>();
-	}
-
-	/// <summary>Calls a message the physics engine sends (OnTriggerEnter, OnCollisionEnter…).</summary>
-	internal static void Send(Component target, string message, object arg)
-	{
-		target.GetType().GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Invoke(target, new[] { arg });
-	}
-
-	internal static bool RunUntil(Func<bool> done, int max = 600, float dt = 0.1f)
-	{
-		for (int i = 0; i < max && !done(); i++) EngineLoop.Frame(dt);
-		return done();
-	}
-
-	static AlphaTransition Splash(GameObject root, string name) { return Child<AlphaTransition>(root, name); }
-
-	/// <summary>The game scene: Gameplay with its UI, challenge panel, one race challenge and the race HUD.</summary>
-	internal static Gameplay BuildGame()
-	{
-		GameObject root = new GameObject("GameScene");
-		root.SetActive(false);
-		Camera cam = Child<Camera>(root, "MainCamera");
-		cam.gameObject.tag = "MainCamera";
-		Gameplay g = root.AddComponent<Gameplay>();
-		g.cameraController = cam.gameObject.AddComponent<EVP.VehicleCameraController>();
-		g.playerCarMarker = g.driverCarMarker = g.thiefCarMarker = g.policeCarMarker = Child<RectTransform>(root, "Marker");
-		g.spawnPoints = new[] { Child<Transform>(root, "Spawn") };
 		g.spawnPoints[0].position = new Vector3(10f, 0f, 20f);
-		g.creditsText = Child<CreditsText>(root, "Credits");
-		g.creditsInfoText = Child<Text>(root, "CreditsInfo");
-		g.creditsInfoPanel = Child<RectTransform>(root, "CreditsInfoPanel");
-		g.creditsAudio = Child<AudioSource>(root, "CreditsAudio");
-		g.radar = Child<Radar>(root, "Radar");
-		g.radar.markerTemplate = Child<Image>(root, "RadarMarker");
-		g.collectableGroups = new CollectableGroup[0];
-		g.photonManager = Child<PhotonManager>(root, "PhotonManager");
-		g.input = Child<VehicleETCInput>(root, "Input");
-		g.map = Child<Map>(root, "Map");
-		g.map.gameObject.AddComponent<RectTransform>();
-		g.infoPanel = Child<RectTransform>(root, "InfoPanel");
-		g.catchingSplashScreen = Splash(root, "Catching");
-		g.escapingPanel = Splash(root, "Escaping");
-		g.carTestEndSplashScreen = Splash(root, "CarTestEnd");
-		g.thiefCatchedSplashScreen = Splash(root, "ThiefCatched");
-		g.thiefEscapedSplashScreen = Splash(root, "ThiefEscaped");
-		g.onLeftRoomSplashScreen = Splash(root, "LeftRoom");
-		g.connectionLoadingPanel = Child<ConnectionLoadingPanel>(root, "Connection");
-
-		ChallengeLoadingPanel loading = g.challengeLoadingPanel = Child<ChallengeLoadingPanel>(root, "ChallengeLoading");
-		loading.fade = loading.gameObject.AddComponent<Fade>();
-		loading.progressBarImage = Child<Image>(loading.gameObject, "Bar");
-
-		RaceHUD hud = g.raceHUD = Child<RaceHUD>(root, "RaceHUD");
-		hud.raceLapsText = Child<Text>(hud.gameObject, "Laps");
-		hud.raceElapsedLapsText = Child<Text>(hud.gameObject, "ElapsedLaps");
-		hud.raceTimeText = Child<Text>(hud.gameObject, "Time");
-		hud.playerPositionText = Child<Text>(hud.gameObject, "Position");
-		hud.lapTimeText = Child<Text>(hud.gameObject, "LapTime");
-		hud.playerElapsedLapsText = Child<Text>(hud.gameObject, "PlayerLaps");
-		hud.messageText = Child<Text>(hud.gameObject, "Message");
-		hud.finalRewardText = Child<Text>(hud.gameObject, "Reward");
-		hud.hideControls = new[] { Child<RectTransform>(root, "Controls") };
-
-		ChallengeManager manager = g.challengeManager = Child<ChallengeManager>(root, "Challenges");
-		manager.loadingPanel = loading;
+		ChallengeManager manager = g.challengeManager;
 		ChallengePanel panel = manager.panel = Child<ChallengePanel>(root, "ChallengePanel");
 		panel.gameObject.AddComponent<Fade>();
 		panel.creditsSound = panel.gameObject.AddComponent<AudioSource>();
@@ -99,13 +32,10 @@ public class RaceTests : GameTest
 
 		ChallengeRace race = Child<ChallengeRace>(manager.gameObject, "Race1");
 		race.sceneName = "RaceTrack1";
-		race.raceHUD = hud;
+		race.raceHUD = g.raceHUD;
 		race.trigger = Child<ChallengeTrigger>(race.gameObject, "Trigger");
 		race.trigger.trigger = race.trigger.gameObject.AddComponent<BoxCollider>();
 		manager.challenges = new Challenge[] { race };
-
-		root.SetActive(true);
-		return g;
 	}
 
 	internal class Track { public RaceController controller; public RaceTrackSplit[] splits; public RaceSemaphore semaphore; }
@@ -116,10 +46,8 @@ public class RaceTests : GameTest
 		GameObject root = new GameObject("RaceTrack");
 		root.sceneHandle = scene.handle;
 		root.SetActive(false);
-		CurvySpline spline = Child<CurvySpline>(root, "Track");
+		CurvySpline spline = Spline(root, "Track", new Vector3(0, 0, 0), new Vector3(0, 0, 100), new Vector3(100, 0, 100), new Vector3(100, 0, 0));
 		spline.Closed = true;
-		foreach (Vector3 p in new[] { new Vector3(0, 0, 0), new Vector3(0, 0, 100), new Vector3(100, 0, 100), new Vector3(100, 0, 0) })
-			Child<CurvySplineSegment>(spline.gameObject, "CP").transform.localPosition = p;
 		Track t = new Track();
 		RaceController rc = t.controller = root.AddComponent<RaceController>();
 		rc.track = rc.alternativeTrack = spline;
@@ -159,7 +87,7 @@ public class RaceTests : GameTest
 		PlayerPrefsObject.selectedCar(car);
 		OnSceneLoaded((scene, loadMode) =>
 		{
-			if (scene.name == GameScene.sceneName) game = BuildGame();
+			if (scene.name == GameScene.sceneName) game = BuildGameScene(scene, AddChallenge);
 			if (scene.name == "RaceTrack1") track = BuildTrack(scene);
 		});
 		GameScene.LoadSceneAsync(mode);
@@ -245,7 +173,6 @@ public class RaceTests : GameTest
 	public void ChallengeRace_TooFewCreditsBlockPay_VideoRacesFree_EarlyExitAndPracticePayNothing()
 	{
 		PlayerPrefsObject.credits(100);
-		AdManager.disabledAds = false;
 		StartGame(AppConst.GameMode.Challenge, "Hatchback");
 		EnterZone();
 		panel.creditsButton.onClick.Invoke();
@@ -322,6 +249,40 @@ public class RaceTests : GameTest
 			PhotonNetwork.Disconnect();
 			Frames(2);
 		}
+	}
+
+	[Fact]
+	public void RaceHudAndSemaphore_FollowTheCountdown()
+	{
+		Track t = BuildTrack(SceneManager.GetActiveScene());
+		RaceController race = t.controller;
+		GameObject[][] rows = { t.semaphore.firstLightsRow, t.semaphore.secondLightsRow, t.semaphore.thirdLightsRow };
+		RaceHUD hud = RaceHud(new GameObject("UI"));
+		hud.gameObject.SetActive(true);
+		RaceDriver driver = Build<RaceDriver>("Driver", d =>
+		{
+			d.gridPosition = 2;
+			d.isPlayer = true;
+			d.positionSensorTransform = d.transform;
+			d.track = race.track;
+		});
+		hud.SetRaceController(race, driver);
+		Assert.False(hud.hideControls[0].gameObject.activeSelf);
+		Assert.Equal("|03", hud.raceLapsText.text);
+		Assert.Equal("P03", hud.playerPositionText.text);
+		Frames(1);
+
+		race.StartCountdown(3);
+		Frames(3, 1f);
+		Assert.Equal(new[] { true, false, false }, rows.Select(r => r[0].activeSelf));
+		Assert.Equal("3", hud.messageText.text);
+		Frames(2, 1f);
+		Assert.Equal(new[] { true, true, true }, rows.Select(r => r[0].activeSelf));
+		Assert.Equal("1", hud.messageText.text);
+		Frames(3, 1f);
+		Assert.Equal(RaceController.RaceState.Racing, race.raceState);
+		Assert.Equal(new[] { false, false, false }, rows.Select(r => r[0].activeSelf));
+		Assert.Equal(string.Empty, hud.messageText.text);
 	}
 
 	static RaceDriver Driver(RaceController rc, int grid)

@@ -11,11 +11,6 @@ using Xunit;
 /// <summary>AI driving (24), scene dressing (25), debug (32) and the helper calls (34).</summary>
 public class WorldTests : GameTest
 {
-	static void Send(Component target, string message, params object[] args)
-	{
-		target.GetType().GetMethod(message, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic).Invoke(target, args);
-	}
-
 	/// <summary>A closed square circuit of 100 m sides, starting at the origin heading +z.</summary>
 	static CurvySpline Circuit()
 	{
@@ -49,9 +44,7 @@ public class WorldTests : GameTest
 		go.transform.position = position;
 		go.AddComponent<Rigidbody>();
 		go.AddComponent<EVP.VehicleController>().maxSpeedForward = 30f;
-		GameObject agent = new GameObject("Agent");
-		agent.transform.SetParent(go.transform, false);
-		agent.AddComponent<VehicleNavMeshAgent>();
+		Child<VehicleNavMeshAgent>(go, "Agent");
 		T ai = go.AddComponent<T>();
 		if (setUp != null) setUp(ai);
 		go.SetActive(true);
