@@ -253,7 +253,7 @@ namespace FluffyUnderware.Curvy
 				}
 				left -= Mathf.Abs(mDistances[next] - d);
 				d = mDistances[next];
-				mOnMoveControlPointReached.Invoke(new CurvySplineMoveEventArgs(this, mControlPoints[next % mControlPoints.Count], d / length));
+				mOnMoveControlPointReached.Invoke(new CurvySplineMoveEventArgs(mControlPoints[next % mControlPoints.Count]));
 			}
 			tf = d / length;
 			return PositionAt(d);

@@ -7,15 +7,11 @@ namespace FluffyUnderware.Curvy
 {
 	public class CurvySplineMoveEventArgs : EventArgs
 	{
-		public readonly CurvySpline Spline;
 		public readonly CurvySplineSegment ControlPoint;
-		public readonly float TF;
 
-		public CurvySplineMoveEventArgs (CurvySpline spline, CurvySplineSegment controlPoint, float tf)
+		public CurvySplineMoveEventArgs (CurvySplineSegment controlPoint)
 		{
-			Spline = spline;
 			ControlPoint = controlPoint;
-			TF = tf;
 		}
 	}
 

@@ -17,7 +17,6 @@ namespace FluffyUnderware.Curvy
 		public CurvyConnection Connection
 		{
 			get { return m_Connection; }
-			set { m_Connection = value; }
 		}
 
 		/// <summary>The other control points of this one's connection.</summary>

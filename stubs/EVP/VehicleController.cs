@@ -7,7 +7,7 @@ namespace EVP
 	[RequireComponent(typeof(Rigidbody))]
 	public class VehicleController : MonoBehaviour
 	{
-		public enum CenterOfMassMode { Transform, Parametric }
+		public enum CenterOfMassMode { Parametric }
 
 		public float maxSpeedForward = 27.0f;
 		public float maxSpeedReverse = 12.0f;

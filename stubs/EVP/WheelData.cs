@@ -5,7 +5,6 @@ namespace EVP
 {
 	public class WheelData
 	{
-		public bool grounded;
 		public Vector2 tireSlip;
 	}
 }

@@ -1,8 +1,5 @@
 // Stand-in for Firebase Analytics (Firebase.Analytics): the game's scripts import the namespace only,
-// so it holds an empty class.
+// so it is empty.
 namespace Firebase.Analytics
 {
-	public static class FirebaseAnalytics
-	{
-	}
 }

@@ -40,11 +40,6 @@ namespace Firebase.Database
 			segments = (path ?? string.Empty).Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries);
 		}
 
-		public string Key
-		{
-			get { return segments.Length > 0 ? segments[segments.Length - 1] : null; }
-		}
-
 		public Task<DataSnapshot> GetValueAsync()
 		{
 			try
@@ -69,7 +64,7 @@ namespace Firebase.Database
 						node = null;
 					}
 				}
-				return Task.FromResult(new DataSnapshot(Key, node));
+				return Task.FromResult(new DataSnapshot(node));
 			}
 			catch (Exception e)
 			{
@@ -82,13 +77,10 @@ namespace Firebase.Database
 	{
 		readonly JsonNode node;
 
-		internal DataSnapshot(string key, JsonNode node)
+		internal DataSnapshot(JsonNode node)
 		{
-			Key = key;
 			this.node = node;
 		}
-
-		public string Key { get; private set; }
 
 		public bool Exists
 		{

@@ -6,31 +6,12 @@ namespace GoogleMobileAds.Api
 {
 	public enum AdPosition
 	{
-		Top,
-		Bottom,
-		TopLeft,
-		TopRight,
-		BottomLeft,
-		BottomRight,
-		Center
+		Bottom
 	}
 
 	public class AdSize
 	{
-		public static readonly AdSize Banner = new AdSize(320, 50);
-		public static readonly AdSize MediumRectangle = new AdSize(300, 250);
-		public static readonly AdSize IABBanner = new AdSize(468, 60);
-		public static readonly AdSize Leaderboard = new AdSize(728, 90);
-		public static readonly AdSize SmartBanner = new AdSize(0, 0);
-
-		public AdSize(int width, int height)
-		{
-			Width = width;
-			Height = height;
-		}
-
-		public int Width { get; private set; }
-		public int Height { get; private set; }
+		public static readonly AdSize Banner = new AdSize();
 	}
 
 	public class AdRequest
@@ -50,7 +31,6 @@ namespace GoogleMobileAds.Api
 
 	public class AdFailedToLoadEventArgs : EventArgs
 	{
-		public string Message { get; set; }
 	}
 
 	public class CustomNativeEventArgs : EventArgs
@@ -59,7 +39,5 @@ namespace GoogleMobileAds.Api
 
 	public class Reward : EventArgs
 	{
-		public string Type { get; set; }
-		public double Amount { get; set; }
 	}
 }

@@ -1,35 +1,22 @@
 // Stand-in for the Google Mobile Ads plug-in's BannerView, InterstitialAd and RewardBasedVideoAd
-// (GoogleMobileAds.Api): no network, an ad loads at once (OnAdLoaded) and shows at once; a shown
-// interstitial closes, a shown rewarded video reports its reward and then closes.
+// (GoogleMobileAds.Api): no network, an ad loads at once and shows at once; a shown interstitial
+// closes, a shown rewarded video reports its reward and then closes.
 using System;
 
 namespace GoogleMobileAds.Api
 {
 	public class BannerView
 	{
-		public event EventHandler<EventArgs> OnAdLoaded;
-		public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
-		public event EventHandler<EventArgs> OnAdOpening;
-		public event EventHandler<EventArgs> OnAdClosed;
-		public event EventHandler<EventArgs> OnAdLeavingApplication;
-
 		public BannerView(string adUnitId, AdSize adSize, AdPosition position)
 		{
-			AdUnitId = adUnitId;
-			Size = adSize;
-			Position = position;
 		}
 
-		public string AdUnitId { get; private set; }
-		public AdSize Size { get; private set; }
-		public AdPosition Position { get; private set; }
 		// stand-in only: whether the banner is on screen
 		public bool IsShown { get; private set; }
 
 		public void LoadAd(AdRequest request)
 		{
 			IsShown = true;
-			if (OnAdLoaded != null) OnAdLoaded(this, EventArgs.Empty);
 		}
 
 		public void Show()
@@ -41,34 +28,21 @@ namespace GoogleMobileAds.Api
 		{
 			IsShown = false;
 		}
-
-		public void Destroy()
-		{
-			IsShown = false;
-		}
 	}
 
 	public class InterstitialAd
 	{
-		public event EventHandler<EventArgs> OnAdLoaded;
-		public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
-		public event EventHandler<EventArgs> OnAdOpening;
 		public event EventHandler<EventArgs> OnAdClosed;
-		public event EventHandler<EventArgs> OnAdLeavingApplication;
 
 		bool loaded;
 
 		public InterstitialAd(string adUnitId)
 		{
-			AdUnitId = adUnitId;
 		}
-
-		public string AdUnitId { get; private set; }
 
 		public void LoadAd(AdRequest request)
 		{
 			loaded = true;
-			if (OnAdLoaded != null) OnAdLoaded(this, EventArgs.Empty);
 		}
 
 		public bool IsLoaded()
@@ -80,7 +54,6 @@ namespace GoogleMobileAds.Api
 		{
 			if (!loaded) return;
 			loaded = false;
-			if (OnAdOpening != null) OnAdOpening(this, EventArgs.Empty);
 			if (OnAdClosed != null) OnAdClosed(this, EventArgs.Empty);
 		}
 
@@ -94,13 +67,9 @@ namespace GoogleMobileAds.Api
 	{
 		static readonly RewardBasedVideoAd instance = new RewardBasedVideoAd();
 
-		public event EventHandler<EventArgs> OnAdLoaded;
 		public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
-		public event EventHandler<EventArgs> OnAdOpening;
-		public event EventHandler<EventArgs> OnAdStarted;
 		public event EventHandler<Reward> OnAdRewarded;
 		public event EventHandler<EventArgs> OnAdClosed;
-		public event EventHandler<EventArgs> OnAdLeavingApplication;
 
 		bool loaded;
 
@@ -113,7 +82,6 @@ namespace GoogleMobileAds.Api
 		public void LoadAd(AdRequest request, string adUnitId)
 		{
 			loaded = true;
-			if (OnAdLoaded != null) OnAdLoaded(this, EventArgs.Empty);
 		}
 
 		public bool IsLoaded()
@@ -125,9 +93,7 @@ namespace GoogleMobileAds.Api
 		{
 			if (!loaded) return;
 			loaded = false;
-			if (OnAdOpening != null) OnAdOpening(this, EventArgs.Empty);
-			if (OnAdStarted != null) OnAdStarted(this, EventArgs.Empty);
-			if (OnAdRewarded != null) OnAdRewarded(this, new Reward { Type = "Reward", Amount = 1 });
+			if (OnAdRewarded != null) OnAdRewarded(this, new Reward());
 			if (OnAdClosed != null) OnAdClosed(this, EventArgs.Empty);
 		}
 	}

@@ -1,7 +1,6 @@
 // Stand-in for the KD-tree library's NearestNeighbour<T>: enumerates the values nearest to a search
 // point, closest first, at most iMaxPoints of them, within fDistance and not closer than
 // fFromDistance (distances as the distance function gives them; a negative limit means none).
-// CurrentDistance is the distance of Current.
 using System.Collections;
 using System.Collections.Generic;
 
@@ -24,7 +23,6 @@ public class NearestNeighbour<T> : IEnumerator<T>, IEnumerable<T>
 	PriorityQueue<Entry, float> pPending;
 	int iReturned;
 	T kCurrent;
-	float fCurrentDistance;
 
 	public NearestNeighbour(KDNode<T> pRoot, float[] tSearchPoint, DistanceFunctions kDistance, int iMaxPoints, float fDistance = -1, float fFromDistance = -1)
 	{
@@ -36,8 +34,6 @@ public class NearestNeighbour<T> : IEnumerator<T>, IEnumerable<T>
 		this.fFromDistance = fFromDistance;
 		Reset();
 	}
-
-	public float CurrentDistance { get { return fCurrentDistance; } }
 
 	public T Current { get { return kCurrent; } }
 
@@ -56,7 +52,6 @@ public class NearestNeighbour<T> : IEnumerator<T>, IEnumerable<T>
 			if (kEntry.pNode == null)
 			{
 				kCurrent = kEntry.kValue;
-				fCurrentDistance = fKey;
 				iReturned++;
 				return true;
 			}
@@ -86,7 +81,6 @@ public class NearestNeighbour<T> : IEnumerator<T>, IEnumerable<T>
 		pPending = new PriorityQueue<Entry, float>();
 		iReturned = 0;
 		kCurrent = default(T);
-		fCurrentDistance = -1;
 		Push(pRoot);
 	}
 

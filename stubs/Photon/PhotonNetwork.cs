@@ -71,23 +71,7 @@ public static class PhotonNetwork
 		Enqueue(() =>
 		{
 			inRoom = true;
-			SendMonoMessage("OnCreatedRoom");
 			SendMonoMessage("OnJoinedRoom");
-		});
-		return true;
-	}
-
-	public static bool LeaveRoom()
-	{
-		if (!inRoom)
-		{
-			Debug.LogWarning("PhotonNetwork.LeaveRoom() called while not in a room.");
-			return false;
-		}
-		Enqueue(() =>
-		{
-			inRoom = false;
-			SendMonoMessage("OnLeftRoom");
 		});
 		return true;
 	}
@@ -108,7 +92,6 @@ public static class PhotonNetwork
 				inRoom = false;
 				SendMonoMessage("OnLeftRoom");
 			}
-			SendMonoMessage("OnDisconnectedFromPhoton");
 		});
 	}
 
@@ -132,22 +115,12 @@ public static class PhotonNetwork
 			view.viewID = ++lastViewId;
 			view.isMine = true;
 		}
-		PhotonMessageInfo info = new PhotonMessageInfo(views.Length > 0 ? views[0] : null);
+		PhotonMessageInfo info = new PhotonMessageInfo();
 		foreach (MonoBehaviour mono in go.GetComponents<MonoBehaviour>())
 		{
 			Invoke(mono, "OnPhotonInstantiate", new object[] { info });
 		}
 		return go;
-	}
-
-	public static void Destroy(PhotonView targetView)
-	{
-		Destroy(targetView.gameObject);
-	}
-
-	public static void Destroy(GameObject targetGo)
-	{
-		UnityEngine.Object.Destroy(targetGo);
 	}
 
 	internal static void RunNextStep()

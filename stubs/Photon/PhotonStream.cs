@@ -21,36 +21,6 @@ public class PhotonStream
 		get { return write; }
 	}
 
-	public bool isReading
-	{
-		get { return !write; }
-	}
-
-	public int Count
-	{
-		get { return write ? writeData.Count : readData.Length; }
-	}
-
-	public void SendNext(object obj)
-	{
-		if (!write)
-		{
-			Debug.LogError("Error: you cannot write/send to a stream that is set to read.");
-			return;
-		}
-		writeData.Add(obj);
-	}
-
-	public object ReceiveNext()
-	{
-		if (write)
-		{
-			Debug.LogError("Error: you cannot read this stream that you are writing!");
-			return null;
-		}
-		return readData[currentItem++];
-	}
-
 	public object[] ToArray()
 	{
 		return write ? writeData.ToArray() : readData;

@@ -9,20 +9,10 @@ public class RoomOptions
 
 public class TypedLobby
 {
-	public string Name;
-	public LobbyType Type;
 }
 
 public enum DisconnectCause
 {
-	ExceptionOnConnect,
-	Exception,
-	DisconnectByServerTimeout,
-	DisconnectByClientTimeout,
-	DisconnectByServerLogic,
-	MaxCcuReached,
-	InvalidRegion,
-	InvalidAuthentication
 }
 
 public enum CloudRegionCode

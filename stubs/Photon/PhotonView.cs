@@ -3,10 +3,9 @@
 // method by name on this GameObject's MonoBehaviours for the targets that include this client; as no
 // other client is in the local room, RPCs to others reach no one.
 using System;
-using System.Collections.Generic;
 using UnityEngine;
 
-public enum PhotonTargets { All, Others, MasterClient, AllBuffered, OthersBuffered, AllViaServer, AllBufferedViaServer }
+public enum PhotonTargets { All, Others, MasterClient, OthersBuffered }
 
 [AttributeUsage(AttributeTargets.Method)]
 public class PunRPC : Attribute
@@ -15,19 +14,10 @@ public class PunRPC : Attribute
 
 public struct PhotonMessageInfo
 {
-	public readonly PhotonView photonView;
-
-	internal PhotonMessageInfo(PhotonView view)
-	{
-		photonView = view;
-	}
 }
 
 public class PhotonView : MonoBehaviour
 {
-	public ViewSynchronization synchronization;
-	public List<Component> ObservedComponents;
-
 	public int viewID { get; set; }
 
 	public bool isMine { get; internal set; }

@@ -1,21 +1,10 @@
 // Stand-in for the Unity engine's navigation (UnityEngine.AI): NavMesh, NavMeshAgent, NavMeshPath, NavMeshHit,
-// NavMeshPathStatus, ObstacleAvoidanceType. No baked mesh here: every point is on the mesh and paths are straight
+// ObstacleAvoidanceType. No baked mesh here: every point is on the mesh and paths are straight
 // lines from the start to the target. The agent does not move itself.
 namespace UnityEngine.AI
 {
-	public enum NavMeshPathStatus
-	{
-		PathComplete = 0,
-		PathPartial = 1,
-		PathInvalid = 2
-	}
-
 	public enum ObstacleAvoidanceType
 	{
-		NoObstacleAvoidance = 0,
-		LowQualityObstacleAvoidance = 1,
-		MedQualityObstacleAvoidance = 2,
-		GoodQualityObstacleAvoidance = 3,
 		HighQualityObstacleAvoidance = 4
 	}
 
@@ -23,8 +12,6 @@ namespace UnityEngine.AI
 	{
 		public Vector3 position { get; set; }
 		public Vector3 normal { get; set; }
-		public float distance { get; set; }
-		public bool hit { get; set; }
 	}
 
 	public class NavMeshPath
@@ -33,14 +20,11 @@ namespace UnityEngine.AI
 
 		public Vector3[] corners { get { return (Vector3[])m_Corners.Clone(); } }
 
-		public NavMeshPathStatus status { get; private set; }
-
 		public void ClearCorners() { m_Corners = new Vector3[0]; }
 
 		internal void SetStraight(Vector3 source, Vector3 target)
 		{
 			m_Corners = new Vector3[] { source, target };
-			status = NavMeshPathStatus.PathComplete;
 		}
 	}
 
@@ -53,13 +37,6 @@ namespace UnityEngine.AI
 			hit = new NavMeshHit();
 			hit.position = sourcePosition;
 			hit.normal = Vector3.up;
-			hit.hit = true;
-			return true;
-		}
-
-		public static bool CalculatePath(Vector3 sourcePosition, Vector3 targetPosition, int areaMask, NavMeshPath path)
-		{
-			path.SetStraight(sourcePosition, targetPosition);
 			return true;
 		}
 	}
@@ -105,11 +82,6 @@ namespace UnityEngine.AI
 			return true;
 		}
 
-		public bool CalculatePath(Vector3 targetPosition, NavMeshPath path)
-		{
-			return NavMesh.CalculatePath(transform.position, targetPosition, areaMask, path);
-		}
-
 		public void ResetPath()
 		{
 			currentPath.ClearCorners();
@@ -120,20 +92,12 @@ namespace UnityEngine.AI
 
 		public void Resume() { isStopped = false; }
 
-		public bool Warp(Vector3 newPosition)
-		{
-			transform.position = newPosition;
-			ResetPath();
-			return true;
-		}
-
 		// Nothing blocks the way: reaches the target.
 		public bool Raycast(Vector3 targetPosition, out NavMeshHit hit)
 		{
 			hit = new NavMeshHit();
 			hit.position = targetPosition;
 			hit.normal = Vector3.up;
-			hit.distance = Vector3.Distance(transform.position, targetPosition);
 			return false;
 		}
 	}

@@ -10,18 +10,14 @@ namespace UnityEngine
 	{
 		public GameObject gameObject { get; internal set; }
 		public Transform transform { get { return gameObject.transform; } }
-		public string tag { get { return gameObject.tag; } set { gameObject.tag = value; } }
 		public bool CompareTag(string tag) { return gameObject.CompareTag(tag); }
 
 		public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
 		public T[] GetComponents<T>() { return gameObject.GetComponents<T>(); }
 		public T GetComponentInChildren<T>() { return gameObject.GetComponentInChildren<T>(); }
-		public T GetComponentInChildren<T>(bool includeInactive) { return gameObject.GetComponentInChildren<T>(includeInactive); }
 		public T[] GetComponentsInChildren<T>() { return gameObject.GetComponentsInChildren<T>(); }
-		public T[] GetComponentsInChildren<T>(bool includeInactive) { return gameObject.GetComponentsInChildren<T>(includeInactive); }
 		public T GetComponentInParent<T>() { return gameObject.GetComponentInParent<T>(); }
 		public T[] GetComponentsInParent<T>() { return gameObject.GetComponentsInParent<T>(); }
-		public T[] GetComponentsInParent<T>(bool includeInactive) { return gameObject.GetComponentsInParent<T>(includeInactive); }
 
 		internal virtual void DestroyComponent()
 		{
@@ -72,7 +68,6 @@ namespace UnityEngine
 		{
 			if (destroyed) return;
 			StopAllCoroutines();
-			CancelInvoke();
 			SendDisable();
 			if (awoken) Send("OnDestroy");
 			base.DestroyComponent();
@@ -115,7 +110,7 @@ namespace UnityEngine
 				Debug.LogError("Coroutine couldn't be started because the the game object '" + name + "' is inactive!");
 				return null;
 			}
-			var c = new Coroutine { owner = this, root = routine };
+			var c = new Coroutine { owner = this };
 			c.stack.Push(routine);
 			EngineLoop.coroutines.Add(c);
 			c.Step();
@@ -125,22 +120,9 @@ namespace UnityEngine
 		{
 			if (routine != null && routine.owner == this) routine.done = true;
 		}
-		public void StopCoroutine(IEnumerator routine)
-		{
-			foreach (Coroutine c in EngineLoop.coroutines) if (c.owner == this && c.root == routine) c.done = true;
-		}
 		public void StopAllCoroutines()
 		{
 			foreach (Coroutine c in EngineLoop.coroutines) if (c.owner == this) c.done = true;
 		}
-
-		// ---- Invoke ----
-		public void Invoke(string methodName, float time) { InvokeRepeating(methodName, time, 0f); }
-		public void InvokeRepeating(string methodName, float time, float repeatRate)
-		{
-			EngineLoop.invokes.Add(new EngineLoop.InvokeEntry { owner = this, method = methodName, due = Time.time + time, repeat = repeatRate });
-		}
-		public void CancelInvoke() { EngineLoop.invokes.RemoveAll(i => i.owner == this); }
-		public void CancelInvoke(string methodName) { EngineLoop.invokes.RemoveAll(i => i.owner == this && i.method == methodName); }
 	}
 }

@@ -11,8 +11,6 @@ namespace UnityEngine
 		internal static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
 		internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
 		internal static readonly List<KeyValuePair<Object, float>> pendingDestroys = new List<KeyValuePair<Object, float>>();
-		internal class InvokeEntry { public MonoBehaviour owner; public string method; public float due, repeat; }
-		internal static readonly List<InvokeEntry> invokes = new List<InvokeEntry>();
 
 		/// <summary>Stand-in only: set once Application.Quit was called.</summary>
 		public static bool quitRequested { get; internal set; }
@@ -36,14 +34,6 @@ namespace UnityEngine
 
 			foreach (MonoBehaviour mb in snapshot) if (mb.started && Runs(mb)) mb.Send("LateUpdate");
 
-			foreach (InvokeEntry i in invokes.ToArray())
-			{
-				if (i.owner.destroyed) { invokes.Remove(i); continue; }
-				if (Time.time < i.due) continue;
-				if (i.repeat > 0f) i.due += i.repeat; else invokes.Remove(i);
-				i.owner.Send(i.method);
-			}
-
 			for (int n = 0; n < 100; n++)
 			{
 				var due = pendingDestroys.FindAll(p => p.Value <= Time.time);
@@ -66,14 +56,12 @@ namespace UnityEngine
 		public static float deltaTime { get; private set; }
 		public static float timeScale { get; set; } = 1f;
 		public static float unscaledTime { get; private set; }
-		public static float unscaledDeltaTime { get; private set; }
 		public static float realtimeSinceStartup { get { return unscaledTime; } }
 		public static float fixedDeltaTime { get; } = 0.02f;
 		public static int frameCount { get; private set; }
 
 		internal static void Advance(float dt)
 		{
-			unscaledDeltaTime = dt;
 			unscaledTime += dt;
 			deltaTime = dt * timeScale;
 			time += deltaTime;
@@ -86,7 +74,6 @@ namespace UnityEngine
 	public sealed class Coroutine : YieldInstruction
 	{
 		internal MonoBehaviour owner;
-		internal IEnumerator root;
 		internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
 		internal object wait;
 		internal float resumeTime;
@@ -162,6 +149,5 @@ namespace UnityEngine
 		public bool isDone { get; internal set; }
 		public float progress { get; internal set; }
 		public bool allowSceneActivation { get; set; } = true;
-		public int priority { get; set; }
 	}
 }

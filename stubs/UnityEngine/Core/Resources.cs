@@ -21,7 +21,6 @@ namespace UnityEngine
 		static string Root { get { return Path.Combine(AppContext.BaseDirectory, "Resources"); } }
 
 		public static T Load<T>(string path) where T : Object { return Pick(LoadAsset(path, typeof(T) == typeof(TextAsset)), typeof(T)) as T; }
-		public static Object Load(string path) { return LoadAsset(path, false); }
 		public static Object Load(string path, Type systemTypeInstance) { return Pick(LoadAsset(path, systemTypeInstance == typeof(TextAsset)), systemTypeInstance); }
 
 		public static T[] LoadAll<T>(string path) where T : Object

@@ -15,7 +15,6 @@ namespace UnityEngine.SceneManagement
 		SceneManager.Data data { get { return SceneManager.Get(handle); } }
 		public string name { get { return data?.name; } }
 		public bool isLoaded { get { return data != null && data.loaded; } }
-		public bool IsValid() { return data != null && data.loaded; }
 		public GameObject[] GetRootGameObjects()
 		{
 			var l = new List<GameObject>();
@@ -62,7 +61,6 @@ namespace UnityEngine.SceneManagement
 			AsyncOperation op = LoadSceneAsync(sceneName, mode);
 			op.progress = 0.9f;
 		}
-		public static AsyncOperation LoadSceneAsync(string sceneName) { return LoadSceneAsync(sceneName, LoadSceneMode.Single); }
 		public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
 		{
 			var op = new AsyncOperation();

@@ -1,10 +1,9 @@
 // Stand-in for the Unity engine's Transform and RectTransform (UnityEngine): a real hierarchy with position/rotation math.
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public class Transform : Component, IEnumerable
+	public class Transform : Component
 	{
 		internal Transform m_parent;
 		internal readonly List<Transform> children = new List<Transform>();
@@ -21,7 +20,6 @@ namespace UnityEngine
 		public Transform root { get { Transform t = this; while (t.m_parent != null) t = t.m_parent; return t; } }
 		public int childCount { get { return children.Count; } }
 		public Transform GetChild(int index) { return children[index]; }
-		public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
 
 		public Vector3 position
 		{
@@ -125,7 +123,7 @@ namespace UnityEngine
 
 	public class RectTransform : Transform
 	{
-		public enum Axis { Horizontal, Vertical }
+		public enum Axis { Horizontal }
 
 		public Vector2 anchorMin { get; set; } = new Vector2(0.5f, 0.5f);
 		public Vector2 anchorMax { get; set; } = new Vector2(0.5f, 0.5f);

@@ -32,12 +32,6 @@ namespace UnityEngine.Events
 
 		// A copy, so listeners added or removed while invoking take effect next time.
 		protected List<Delegate> GetCalls() { return listeners != null ? new List<Delegate>(listeners) : new List<Delegate>(); }
-
-		public void RemoveAllListeners()
-		{
-			if (listeners != null)
-				listeners.Clear();
-		}
 	}
 
 	[Serializable]
@@ -70,7 +64,6 @@ namespace UnityEngine.Events
 	public abstract class UnityEvent<T0, T1> : UnityEventBase
 	{
 		public void AddListener(UnityAction<T0, T1> call) { AddCall(call); }
-		public void RemoveListener(UnityAction<T0, T1> call) { RemoveCall(call); }
 
 		public void Invoke(T0 arg0, T1 arg1)
 		{
@@ -83,7 +76,6 @@ namespace UnityEngine.Events
 	public abstract class UnityEvent<T0, T1, T2> : UnityEventBase
 	{
 		public void AddListener(UnityAction<T0, T1, T2> call) { AddCall(call); }
-		public void RemoveListener(UnityAction<T0, T1, T2> call) { RemoveCall(call); }
 
 		public void Invoke(T0 arg0, T1 arg1, T2 arg2)
 		{

@@ -25,8 +25,6 @@ namespace UnityEngine
 
 		public AnimationCurve() : this(new Keyframe[0]) { }
 
-		public int length { get { return keys.Length; } }
-
 		public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
 		{
 			return new AnimationCurve(new Keyframe(timeStart, valueStart), new Keyframe(timeEnd, valueEnd));

@@ -34,8 +34,6 @@ namespace UnityEngine
 			return mask;
 		}
 
-		public static string LayerToName(int layer) { return layer >= 0 && layer < 32 ? names[layer] ?? "" : ""; }
-
 		public static int NameToLayer(string layerName) { return string.IsNullOrEmpty(layerName) ? -1 : Array.IndexOf(names, layerName); }
 
 		public static int GetMask(params string[] layerNames)

@@ -14,16 +14,12 @@ namespace UnityEngine
 
 		public Vector3 origin { get { return m_Origin; } set { m_Origin = value; } }
 		public Vector3 direction { get { return m_Direction; } set { m_Direction = value.normalized; } }
-
-		public override string ToString() { return string.Format("Origin: {0}, Dir: {1}", m_Origin, m_Direction); }
 	}
 
 	public struct RaycastHit
 	{
 		public Vector3 point { get; set; }
 		public Vector3 normal { get; set; }
-		public float distance { get; set; }
 		public Collider collider { get; set; }
-		public Transform transform { get { return collider != null ? collider.transform : null; } }
 	}
 }

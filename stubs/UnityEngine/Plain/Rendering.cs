@@ -38,16 +38,9 @@ namespace UnityEngine
 
 	public class Sprite : Object
 	{
-		public Texture2D texture { get; private set; }
-		public Rect rect { get; private set; }
-		public Vector2 pivot { get; private set; }
-
 		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
 		{
 			Sprite sprite = new Sprite();
-			sprite.texture = texture;
-			sprite.rect = rect;
-			sprite.pivot = pivot;
 			return sprite;
 		}
 	}
@@ -57,12 +50,6 @@ namespace UnityEngine
 	{
 		public float screenRelativeTransitionHeight;
 		public Renderer[] renderers;
-
-		public LOD(float screenRelativeTransitionHeight, Renderer[] renderers)
-		{
-			this.screenRelativeTransitionHeight = screenRelativeTransitionHeight;
-			this.renderers = renderers;
-		}
 	}
 
 	public class LODGroup : Component
@@ -83,9 +70,7 @@ namespace UnityEngine
 
 	public enum LightShadows
 	{
-		None = 0,
 		Hard = 1,
-		Soft = 2
 	}
 
 	public class Canvas : Behaviour
