@@ -34,6 +34,18 @@ public class Fade : MonoBehaviour {
 		Play(0f, onFinishedFadeOut);
 	}
 
+	/// <summary>
+	/// Hides at once, stopping any fade.
+	/// </summary>
+	protected void HideNow() {
+		if (routine != null) {
+			StopCoroutine(routine);
+			routine = null;
+		}
+		SetAlpha(0f);
+		gameObject.SetActive(false);
+	}
+
 	void Play(float target, UnityEvent onFinished) {
 		if (routine != null) {
 			StopCoroutine(routine);
