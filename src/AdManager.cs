@@ -107,7 +107,7 @@ public static class AdManager {
 		if (lastScheduledAdWasVideo) {
 			interstitial = ShowInterstitial(interstitial, interstitialAdUnitId);
 		} else {
-			skippableVideo = ShowInterstitial(skippableVideo, skippableVideoAdUnitId);
+			ShowSkippableVideo();
 		}
 		lastScheduledAdWasVideo = !lastScheduledAdWasVideo;
 	}

@@ -48,11 +48,8 @@ public static class AppSettingsHelper {
 
 	public static bool shadows { get; private set; }
 
-	public static LightShadows shadowsType { get; private set; }
-
 	public static void SetShadows(bool value, LightShadows type) {
 		Debugger.Log("AppSettingsHelper :: SetShadows :: {0} {1}", value, type);
 		shadows = value;
-		shadowsType = type;
 	}
 }

@@ -9,16 +9,11 @@ public class Barricade : MonoBehaviour {
 	public float radius = 20f;
 	public GameObject[] blocks = new GameObject[0];
 
-	private float _activationRatio = 1f;
-
+	// Gameplay sets a ratio already clamped to 0..1.
 	public float activationRatio {
-		get {
-			return _activationRatio;
-		}
 		set {
-			_activationRatio = Mathf.Clamp01(value);
 			// For example 5 blocks at 0.5 keep the first 3 standing.
-			int activeBlocks = Mathf.RoundToInt(_activationRatio * blocks.Length);
+			int activeBlocks = Mathf.RoundToInt(value * blocks.Length);
 			for (int i = 0; i < blocks.Length; i++) {
 				blocks[i].Activate(i < activeBlocks);
 			}

@@ -13,7 +13,6 @@ public class DalnomexTask : IEnumerator
     private readonly IEnumerator routine;
     // Set while the worker runs the routine; the worker clears it last, after its other writes.
     private volatile bool onWorker;
-    private bool toWorker;
 
     public DalnomexTaskState State { get; private set; }
 
@@ -22,7 +21,6 @@ public class DalnomexTask : IEnumerator
     public DalnomexTask(IEnumerator routine)
     {
         this.routine = routine;
-        State = DalnomexTaskState.Init;
     }
 
     public bool MoveNext()
@@ -41,14 +39,6 @@ public class DalnomexTask : IEnumerator
 
         while (State == DalnomexTaskState.Running)
         {
-            if (toWorker)
-            {
-                toWorker = false;
-                onWorker = true;
-                ThreadPool.QueueUserWorkItem(RunOnWorker);
-                return true;
-            }
-
             if (!Step())
             {
                 break;
@@ -56,9 +46,12 @@ public class DalnomexTask : IEnumerator
 
             if (routine.Current == DalnomexTheading.JumpBack)
             {
-                toWorker = true;
+                onWorker = true;
+                ThreadPool.QueueUserWorkItem(RunOnWorker);
+                return true;
             }
-            else if (routine.Current != DalnomexTheading.JumpToUnity)
+
+            if (routine.Current != DalnomexTheading.JumpToUnity)
             {
                 Current = routine.Current;
                 return true;

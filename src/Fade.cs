@@ -15,7 +15,7 @@ public class Fade : MonoBehaviour {
 	public UnityEvent onFinishedFadeIn = new UnityEvent();
 	public UnityEvent onFinishedFadeOut = new UnityEvent();
 
-	public float alpha { get; private set; }
+	private float alpha;
 
 	private Coroutine routine;
 

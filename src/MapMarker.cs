@@ -6,8 +6,7 @@ using UnityEngine;
 /// </summary>
 public class MapMarker : MonoBehaviour {
 
-	public RectTransform marker { get; private set; }
-
+	private RectTransform marker;
 	private Map map;
 	private bool _isPlayer;
 

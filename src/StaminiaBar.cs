@@ -8,16 +8,11 @@ public class StaminiaBar : MonoBehaviour {
 
 	public Image fillImage;
 
-	private float _value = 1f;
-
+	// Gameplay sets 1 or the thief's normalized health, already within 0..1.
 	public float value {
-		get {
-			return _value;
-		}
 		set {
-			_value = Mathf.Clamp01(value);
 			if (fillImage != null) {
-				fillImage.fillAmount = _value;
+				fillImage.fillAmount = value;
 			}
 		}
 	}

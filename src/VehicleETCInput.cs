@@ -43,8 +43,7 @@ public class VehicleETCInput : MonoBehaviour {
 
 	public bool disabledCarControls { get; set; }
 
-	public SteeringMode steeringMode { get; private set; }
-
+	private SteeringMode steeringMode;
 	private VehicleController target;
 
 	// Below this speed and input the brake button reverses, as a car's pedals do once stopped.

@@ -35,15 +35,9 @@ public class VehiclePoliceAI : VehicleAI
     /// </summary>
     public float sightDistance = 60.0f;
 
-    [System.NonSerialized]
-    public float patrolCircuitPathDistance = 50.0f;
+    const float patrolCircuitPathDistance = 50.0f;
 
-    [System.NonSerialized]
-    public int patrolCircuitPathSteps = 5;
-
-    protected Vector3 local;
-
-    protected float tf;
+    const int patrolCircuitPathSteps = 5;
 
     #endregion
 
@@ -51,71 +45,58 @@ public class VehiclePoliceAI : VehicleAI
 
     public override bool UpdateDestination()
     {
-        bool ret = true;
-
         if (policeState == State.Chase)
         {
             keepSpeed = controller.maxSpeedForward;
 
             if (target == null)
             {
-                return ret;
+                return true;
             }
 
             destination = target.position;
 
-            ret = base.UpdateDestination();
+            return base.UpdateDestination();
         }
-        else if (policeState == State.Patrol)
+
+        keepSpeed = patrolSpeed;
+
+        if (patrolCircuit == null || !patrolCircuit.IsInitialized)
         {
-            keepSpeed = patrolSpeed;
-
-            if (patrolCircuit == null)
-            {
-                return ret;
-            }
-
-            if (!patrolCircuit.IsInitialized)
-            {
-                return ret;
-            }
-
-            agent.path.Clear();
-
-            agent.path.AddCorner(transform.position);
-
-            local = GameObjectHelper.ToLocalPosition(patrolCircuit, transform.position);
-
-            tf = patrolCircuit.GetNearestPointTF(local);
-
-            // The patrol follows the circuit the way the car is heading, so it never turns back.
-            if (Vector3.Angle(transform.forward, (float)direction * patrolCircuit.GetTangentFast(tf)) > 90.0f)
-            {
-                direction *= -1;
-            }
-
-            float step = patrolCircuitPathDistance / patrolCircuitPathSteps;
-
-            for (var i = 0; i < patrolCircuitPathSteps; i++)
-            {
-                Vector3 pos = patrolCircuit.MoveByLengthFast(ref tf, ref direction, step, CurvyClamping.Loop);
-
-                pos = patrolCircuit.ToWorldPosition(pos);
-
-                agent.path.AddCorner(pos);
-
-                if (i == 0)
-                {
-                    destination = pos;
-                }
-            }
-
-            agent.ComputeAngles();
-
-            ret = true;
+            return true;
         }
 
-        return ret;
+        agent.path.Clear();
+
+        agent.path.AddCorner(transform.position);
+
+        float tf = patrolCircuit.GetNearestPointTF(GameObjectHelper.ToLocalPosition(patrolCircuit, transform.position));
+
+        // The patrol follows the circuit the way the car is heading, so it never turns back.
+        if (Vector3.Angle(transform.forward, (float)direction * patrolCircuit.GetTangentFast(tf)) > 90.0f)
+        {
+            direction *= -1;
+        }
+
+        float step = patrolCircuitPathDistance / patrolCircuitPathSteps;
+
+        for (var i = 0; i < patrolCircuitPathSteps; i++)
+        {
+            Vector3 pos = patrolCircuit.MoveByLengthFast(ref tf, ref direction, step, CurvyClamping.Loop);
+
+            pos = patrolCircuit.ToWorldPosition(pos);
+
+            agent.path.AddCorner(pos);
+
+            if (i == 0)
+            {
+                destination = pos;
+            }
+        }
+
+        agent.ComputeAngles();
+
+        return true;
     }
 
     #endregion
@@ -135,13 +116,9 @@ public class VehiclePoliceAI : VehicleAI
         }
 
         // The ray runs at the car's height, so kerbs and low obstacles don't hide the target.
-        Ray ray = new Ray();
-        ray.origin = transform.position + Vector3.up * height;
-        Vector3 deltaPosition = target.position + Vector3.up * height - ray.origin;
-        ray.direction = deltaPosition.normalized;
-
-        RaycastHit hit;
-        return !Physics.Raycast(ray, out hit, deltaPosition.magnitude, LayerMask.GetMask("Building"));
+        Vector3 deltaPosition = target.position - transform.position;
+        int buildings = LayerMask.GetMask("Building");
+        return MathHelper.IsNotFirstHit(transform.position + Vector3.up * height, deltaPosition.normalized, deltaPosition.magnitude, buildings, buildings);
     }
 
     public void StartChase()

@@ -45,9 +45,12 @@ namespace FluffyUnderware.Curvy
 			get
 			{
 				Build();
-				return mDistances.Count > 0 ? mDistances[mDistances.Count - 1] : 0.0f;
+				return BuiltLength;
 			}
 		}
+
+		// Length as of the last Build.
+		float BuiltLength { get { return mDistances.Count > 0 ? mDistances[mDistances.Count - 1] : 0.0f; } }
 
 		int SegmentCount { get { return mPoints.Count < 2 ? 0 : (m_Closed ? mPoints.Count : mPoints.Count - 1); } }
 
@@ -156,7 +159,7 @@ namespace FluffyUnderware.Curvy
 		{
 			Build();
 			nearestPoint = mPoints.Count > 0 ? mPoints[0] : Vector3.zero;
-			float length = Length;
+			float length = BuiltLength;
 			if (SegmentCount == 0 || length <= 0.0f) return 0.0f;
 
 			int stop = stopSegmentIndex < 0 ? SegmentCount : Mathf.Min(stopSegmentIndex, SegmentCount);
@@ -184,7 +187,7 @@ namespace FluffyUnderware.Curvy
 		{
 			Build();
 			if (SegmentCount == 0) return Vector3.zero;
-			int seg = SegmentAt(Mathf.Clamp01(tf) * Length);
+			int seg = SegmentAt(Mathf.Clamp01(tf) * BuiltLength);
 			return (mPoints[(seg + 1) % mPoints.Count] - mPoints[seg]).normalized;
 		}
 
@@ -197,7 +200,7 @@ namespace FluffyUnderware.Curvy
 		{
 			Build();
 			if (SegmentCount == 0) return mControlPoints.Count > 0 ? mControlPoints[0] : null;
-			return mControlPoints[SegmentAt(ClampTF(tf, clamping) * Length)];
+			return mControlPoints[SegmentAt(ClampTF(tf, clamping) * BuiltLength)];
 		}
 
 		public Vector3 ToWorldPosition (Vector3 localPosition)

@@ -101,10 +101,7 @@ public class KDNode<T>
 		for (int i = 0; i < tOldPoints.Count; i++)
 		{
 			KDNode<T> pChild = tOldPoints[i][iSplitDimension] > fSplitValue ? pRight : pLeft;
-			pChild.ExtendBounds(tOldPoints[i]);
-			pChild.iSize++;
-			pChild.tPoints.Add(tOldPoints[i]);
-			pChild.tData.Add(tOldData[i]);
+			pChild.AddPoint(tOldPoints[i], tOldData[i]);
 		}
 	}
 }

@@ -1,6 +1,5 @@
 using System;
 using EVP;
-using FluffyUnderware.Curvy;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -8,13 +7,6 @@ using UnityEngine.UI;
 /// <summary>Tests that play in the game scene, whose objects the engine's part builds when GameScene loads.</summary>
 public abstract class GameSceneTest : GameTest
 {
-	protected static CurvySpline Spline(GameObject root, string name, params Vector3[] points)
-	{
-		CurvySpline spline = Child<CurvySpline>(root, name);
-		foreach (Vector3 p in points) Child<CurvySplineSegment>(spline.gameObject, "CP").transform.localPosition = p;
-		return spline;
-	}
-
 	/// <summary>
 	/// The game scene as saved, with every reference Gameplay reads: the player spawns at the origin
 	/// facing +z, one police car patrols 30 m ahead, the thief's route runs 10 m ahead. setUp adds a

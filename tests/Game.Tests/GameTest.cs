@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Reflection;
+using FluffyUnderware.Curvy;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.SceneManagement;
@@ -66,6 +67,14 @@ public abstract class GameTest : IDisposable
 		go.transform.SetParent(parent.transform, false);
 		if (ui || typeof(UnityEngine.EventSystems.UIBehaviour).IsAssignableFrom(typeof(T))) go.AddComponent<RectTransform>();
 		return go.AddComponent<T>();
+	}
+
+	/// <summary>A spline of control points at the given local positions, under root.</summary>
+	protected static CurvySpline Spline(GameObject root, string name, params Vector3[] points)
+	{
+		CurvySpline spline = Child<CurvySpline>(root, name);
+		foreach (Vector3 p in points) Child<CurvySplineSegment>(spline.gameObject, "CP").transform.localPosition = p;
+		return spline;
 	}
 
 	/// <summary>Calls a message the engine sends (OnTriggerEnter, OnCollisionEnter, OnPreCull…); its exceptions fail the test.</summary>

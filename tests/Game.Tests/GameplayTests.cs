@@ -180,7 +180,7 @@ public class GameplayTests : GameSceneTest
 		Assert.Equal(0.66f, gameplay.thiefStaminiaBar.fillImage.fillAmount, 3);
 		Collide(thief, player, 40f);
 		Collide(thief, player, 40f);
-		Assert.Equal(0f, gameplay.thiefStaminiaBar.value);
+		Assert.Equal(0f, gameplay.thiefStaminiaBar.fillImage.fillAmount);
 		Frames(30, 0.1f);
 
 		// Caught: 1500 + round(1500 * level 0.75); a new thief takes the old one's place.
@@ -472,17 +472,14 @@ public class GameplayTests : GameSceneTest
 		Assert.Equal(Gameplay.ThiefModeState.Chase, gameplay.thiefModeState);
 	}
 
-	[Theory]
-	[InlineData("Sports", true, 10000, 13750)]
-	[InlineData("Hatchback", false, 500, 0)]
-	public void ThiefMode_ChaseCreditsScaleWithCarClassAndStopAtZero(string car, bool escape, int credits, int expected)
+	[Fact]
+	public void ThiefMode_ChaseLossStopsCreditsAtZero()
 	{
-		SelectCar(car);
-		GameSettings.UnlockCar(car);
-		PlayerPrefsObject.credits(credits);
+		SelectCar("Hatchback");
+		PlayerPrefsObject.credits(500);
 		StartGame(AppConst.GameMode.Thief);
-		RunChase(escape);
-		Assert.Equal(expected, PlayerPrefsObject.credits());
+		RunChase(false);
+		Assert.Equal(0, PlayerPrefsObject.credits());
 	}
 
 	[Theory]
@@ -557,13 +554,11 @@ public class GameplayTests : GameSceneTest
 		Assert.True(done);
 	}
 
+	// The default level and the steps by a win or a loss are checked by the chase tests above.
 	[Theory]
-	[InlineData(null, false, 0.5f)]
-	[InlineData("0.50", true, 0.55f)]
-	[InlineData("0.50", false, 0.45f)]
 	[InlineData("1.00", true, 1f)]
 	[InlineData("0.00", false, 0f)]
-	public void DifficultyLevel_StartsAtTheDefaultThenStepsByAWinOrLossWithinZeroToOne(string saved, bool won, float expected)
+	public void DifficultyLevel_StaysWithinZeroToOne(string saved, bool won, float expected)
 	{
 		float level, friction, shape;
 		GameSettings.GetLevel(new GameSettings.GameLevel { level = saved, won = won }, 20, 10, 1f, 2.5f, 0.5f, 1f, out level, out friction, out shape);

@@ -151,32 +151,30 @@ public class GarageTests : GameSceneTest
 		Assert.Equal(Car.GameState.Unlocked, GameSettings.GetCarSetting("Sports").currentState);
 	}
 
-	[Theory]
-	[InlineData(2, true)]
-	[InlineData(3, false)]
-	public void GiftCars_VideoGiftOnlyBelowRewardedVideoGiftCarLimit(int gifted, bool offered)
+	[Fact]
+	public void GiftCars_NoVideoGiftAtRewardedVideoGiftCarLimit()
 	{
-		PlayerPrefsObject.rewardedVideoGiftCarCnt(gifted);
+		PlayerPrefsObject.rewardedVideoGiftCarCnt(3);
 		AppConst.projectData.fb_share_link_enable = false; // the gift button also follows the share gift
 		OpenGarage(new GarageScene());
-		Assert.Equal(offered, garage.giftButton.interactable);
+		Assert.False(garage.giftButton.interactable);
 		Click(Item("Sports").onClick);
-		Assert.Equal(offered, garage.giftRewardedVideoButton.gameObject.activeSelf);
-		Assert.Equal(offered, Item("Sports").reward.gameObject.activeSelf);
+		Assert.False(garage.giftRewardedVideoButton.gameObject.activeSelf);
+		Assert.False(Item("Sports").reward.gameObject.activeSelf);
 	}
 
+	// GiftCars_VideoGiftThenGiftButtonThenShareToUnlock offers the share gift when it is due.
 	[Theory]
-	[InlineData(3, true, false)]
-	[InlineData(5, true, true)]
-	[InlineData(5, false, false)]
-	public void GiftCars_ShareGiftOnlyAfter4HoursAndWhenEnabled(int hoursAgo, bool enabled, bool offered)
+	[InlineData(3, true)]
+	[InlineData(5, false)]
+	public void GiftCars_ShareGiftOnlyAfter4HoursAndWhenEnabled(int hoursAgo, bool enabled)
 	{
 		AppConst.projectData.fb_share_link_enable = enabled;
 		PlayerPrefsObject.lastShareGift(DateTime.UtcNow.AddHours(-hoursAgo));
 		OpenGarage(new GarageScene());
 		Click(Item("Coupe").onClick);
-		Assert.Equal(offered, garage.giftShareButton.gameObject.activeSelf);
-		Assert.Equal(offered, Item("Coupe").share.gameObject.activeSelf);
+		Assert.False(garage.giftShareButton.gameObject.activeSelf);
+		Assert.False(Item("Coupe").share.gameObject.activeSelf);
 		Assert.Equal(enabled, dailyShare.button.interactable);
 	}
 

@@ -183,19 +183,18 @@ public class MenuTests : MenuGameTest
 	}
 
 	// The gift button needs a locked car that costs more than the credits.
+	// OpenTheMenu shows it for 10,000 credits.
 	[Theory]
-	[InlineData(59999, null, true)]
-	[InlineData(60000, null, false)]
-	[InlineData(40000, "Sports", true)]
-	[InlineData(50000, "Sports", false)]
-	public void GiftButton_OnlyWhileALockedCarCostsMoreThanTheCredits(int credits, string unlocked, bool shown)
+	[InlineData(60000, null)]
+	[InlineData(50000, "Sports")]
+	public void GiftButton_OnlyWhileALockedCarCostsMoreThanTheCredits(int credits, string unlocked)
 	{
 		PlayerPrefsObject.credits(credits);
 		if (unlocked != null) GameSettings.UnlockCar(unlocked);
 		OpenMenuOnLoad();
 		LoadMenu();
 
-		Assert.Equal(shown, menu.giftButton.gameObject.activeSelf);
+		Assert.False(menu.giftButton.gameObject.activeSelf);
 	}
 
 	[Theory]
@@ -228,12 +227,8 @@ public class MenuTests : MenuGameTest
 		}
 	}
 
-	// Features: the deep link wins, else the plain link, else nothing opens.
-	[Theory]
-	[InlineData("example-video://features", "https://example.com/features", "example-video://features")]
-	[InlineData("", "https://example.com/features", "https://example.com/features")]
-	[InlineData("", "", "")]
-	public void MenuLinks_RateUsModal_Share_Features_Quit(string deepLink, string link, string opened)
+	[Fact]
+	public void MenuLinks_RateUsModal_Share_Features_Quit()
 	{
 		OpenMenuOnLoad();
 		LoadMenu();
@@ -249,9 +244,14 @@ public class MenuTests : MenuGameTest
 		menu.FBShareLink();
 		Assert.True(FacebookManager.isLoggedIn);
 
-		AppConst.projectData.features_youtube_deep_link = deepLink;
-		AppConst.projectData.features_youtube_link = link;
-		Assert.Equal(opened, Printed(menu.PlayFeatures).Trim());
+		// Features: the deep link wins, else the plain link, else nothing opens.
+		AppConst.projectData.features_youtube_deep_link = "example-video://features";
+		AppConst.projectData.features_youtube_link = "https://example.com/features";
+		Assert.Equal("example-video://features", Printed(menu.PlayFeatures).Trim());
+		AppConst.projectData.features_youtube_deep_link = "";
+		Assert.Equal("https://example.com/features", Printed(menu.PlayFeatures).Trim());
+		AppConst.projectData.features_youtube_link = "";
+		Assert.Equal("", Printed(menu.PlayFeatures).Trim());
 
 		menu.Quit();
 		Assert.True(EngineLoop.quitRequested);
@@ -359,9 +359,8 @@ public class MenuTests : MenuGameTest
 		});
 	}
 
+	// English and Spanish are checked by the menu and language tests.
 	[Theory]
-	[InlineData("en", "1,234,567")]
-	[InlineData("es", "1.234.567")]
 	[InlineData("pt", "1.234.567")]
 	[InlineData("fr", "1,234,567")]
 	public void NumberCulture_FollowsTheLanguage_OthersFallBackToEnglish(string code, string formatted)

@@ -14,18 +14,11 @@ public class WorldTests : GameTest
 	/// <summary>A closed square circuit of 100 m sides, starting at the origin heading +z.</summary>
 	static CurvySpline Circuit()
 	{
-		GameObject go = new GameObject("Circuit");
-		go.SetActive(false);
-		CurvySpline spline = go.AddComponent<CurvySpline>();
+		GameObject root = new GameObject("Circuit");
+		root.SetActive(false);
+		CurvySpline spline = Spline(root, "Track", new Vector3(0, 0, 0), new Vector3(0, 0, 100), new Vector3(100, 0, 100), new Vector3(100, 0, 0));
 		spline.Closed = true;
-		foreach (Vector3 p in new[] { new Vector3(0, 0, 0), new Vector3(0, 0, 100), new Vector3(100, 0, 100), new Vector3(100, 0, 0) })
-		{
-			GameObject cp = new GameObject("CP");
-			cp.transform.SetParent(go.transform);
-			cp.transform.localPosition = p;
-			cp.AddComponent<CurvySplineSegment>();
-		}
-		go.SetActive(true);
+		root.SetActive(true);
 		return spline;
 	}
 

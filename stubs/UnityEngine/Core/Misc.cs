@@ -11,7 +11,7 @@ namespace UnityEngine
 
 		/// <summary>The setter is stand-in only (tests isolate saved data with it).</summary>
 		public static string persistentDataPath { get { return dataPath; } set { dataPath = value; } }
-		public static RuntimePlatform platform { get { return (RuntimePlatform)13; } }   // the engine's LinuxPlayer value
+		public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
 		public static void OpenURL(string url) { Console.WriteLine(url); }
 		public static void Quit() { EngineLoop.Quit(); }
 	}

@@ -66,26 +66,19 @@ namespace UnityEngine
 
 		static Vector3 ToEuler(Quaternion q)
 		{
-			q = Normalize(q);
-			float m00 = 1f - 2f * (q.y * q.y + q.z * q.z);
-			float m10 = 2f * (q.x * q.y + q.z * q.w);
-			float m11 = 1f - 2f * (q.x * q.x + q.z * q.z);
-			float m12 = 2f * (q.y * q.z - q.x * q.w);
-			float m02 = 2f * (q.x * q.z + q.y * q.w);
-			float m20 = 2f * (q.x * q.z - q.y * q.w);
-			float m22 = 1f - 2f * (q.x * q.x + q.y * q.y);
+			Matrix4x4 m = Matrix4x4.TRS(Vector3.zero, q, Vector3.one);
 			double ex, ey, ez;
-			if (Math.Abs(m12) < 0.9999999f)
+			if (Math.Abs(m.m12) < 0.9999999f)
 			{
-				ex = Math.Asin(-m12);
-				ey = Math.Atan2(m02, m22);
-				ez = Math.Atan2(m10, m11);
+				ex = Math.Asin(-m.m12);
+				ey = Math.Atan2(m.m02, m.m22);
+				ez = Math.Atan2(m.m10, m.m11);
 			}
 			else
 			{
 				// Looking straight up or down: the y and z turns share one axis, so z is taken as 0.
-				ex = m12 < 0f ? Math.PI / 2 : -Math.PI / 2;
-				ey = Math.Atan2(-m20, m00);
+				ex = m.m12 < 0f ? Math.PI / 2 : -Math.PI / 2;
+				ey = Math.Atan2(-m.m20, m.m00);
 				ez = 0;
 			}
 			return new Vector3(Wrap360(ex), Wrap360(ey), Wrap360(ez));
