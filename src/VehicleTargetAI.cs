@@ -16,6 +16,7 @@ public class VehicleTargetAI : VehicleAI
 
     protected override void Start()
     {
+        base.Start();
     }
 
     protected override void Update()
@@ -29,8 +30,7 @@ public class VehicleTargetAI : VehicleAI
 
     public override bool UpdateDestination()
     {
-        // Setting start here lets the base logic run without a Start call, since Start is
-        // overridden empty.
+        // Setting start here starts the AI at once, with no StartAI call or startOnAwake needed.
         if (!start)
         {
             start = true;

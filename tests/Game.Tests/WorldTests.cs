@@ -93,6 +93,17 @@ public class WorldTests : GameTest
 		Assert.True(chaser.controller.steerInput < -0.1f);
 		// 15 m plus the agent radius ahead along the circuit.
 		Assert.Equal(55.5f, follower.destination.z, 3);
+		// Driven by its inputs, the chaser reaches the target 94 m away.
+		Assert.True(RunUntil(() => { Drive(chaser.controller, 0.1f); return Vector3.Distance(chaser.transform.position, target.position) < 2.5f; }, 200));
+	}
+
+	/// <summary>The physics engine's part for one step: the car's inputs accelerate, brake and turn it.</summary>
+	static void Drive(EVP.VehicleController car, float dt)
+	{
+		float speed = Mathf.Clamp(car.speed + (car.throttleInput * 6f - car.brakeInput * Mathf.Sign(car.speed) * 10f) * dt, -car.maxSpeedReverse, car.maxSpeedForward);
+		car.transform.rotation = Quaternion.AngleAxis(car.steerAngle * speed * 0.1f * dt, Vector3.up) * car.transform.rotation;
+		car.transform.position += car.transform.forward * speed * dt;
+		car.cachedRigidbody.velocity = car.transform.forward * speed;
 	}
 
 	[Fact]
