@@ -1,6 +1,6 @@
 // Stand-in for the Google Mobile Ads plug-in's BannerView, InterstitialAd and RewardBasedVideoAd
 // (GoogleMobileAds.Api): no network, an ad loads at once and shows at once; a shown interstitial
-// closes, a shown rewarded video reports its reward and then closes.
+// closes, a shown rewarded video reports its reward and then closes. A shown ad prints its ad unit.
 using System;
 
 namespace GoogleMobileAds.Api
@@ -11,8 +11,8 @@ namespace GoogleMobileAds.Api
 		{
 		}
 
-		// stand-in only: whether the banner is on screen
-		public bool IsShown { get; private set; }
+		// stand-in only: whether the banner is on screen (the app has one banner)
+		public static bool IsShown { get; private set; }
 
 		public void LoadAd(AdRequest request)
 		{
@@ -34,10 +34,12 @@ namespace GoogleMobileAds.Api
 	{
 		public event EventHandler<EventArgs> OnAdClosed;
 
+		readonly string adUnitId;
 		bool loaded;
 
 		public InterstitialAd(string adUnitId)
 		{
+			this.adUnitId = adUnitId;
 		}
 
 		public void LoadAd(AdRequest request)
@@ -54,6 +56,7 @@ namespace GoogleMobileAds.Api
 		{
 			if (!loaded) return;
 			loaded = false;
+			Console.WriteLine("GoogleMobileAds Show: " + adUnitId);
 			if (OnAdClosed != null) OnAdClosed(this, EventArgs.Empty);
 		}
 
@@ -71,6 +74,7 @@ namespace GoogleMobileAds.Api
 		public event EventHandler<Reward> OnAdRewarded;
 		public event EventHandler<EventArgs> OnAdClosed;
 
+		string adUnitId;
 		bool loaded;
 
 		RewardBasedVideoAd()
@@ -81,6 +85,7 @@ namespace GoogleMobileAds.Api
 
 		public void LoadAd(AdRequest request, string adUnitId)
 		{
+			this.adUnitId = adUnitId;
 			loaded = true;
 		}
 
@@ -93,6 +98,7 @@ namespace GoogleMobileAds.Api
 		{
 			if (!loaded) return;
 			loaded = false;
+			Console.WriteLine("GoogleMobileAds Show: " + adUnitId);
 			if (OnAdRewarded != null) OnAdRewarded(this, new Reward());
 			if (OnAdClosed != null) OnAdClosed(this, EventArgs.Empty);
 		}

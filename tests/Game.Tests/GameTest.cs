@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using FluffyUnderware.Curvy;
 using UnityEngine;
@@ -81,6 +82,23 @@ public abstract class GameTest : IDisposable
 	protected static void Send(Component target, string message, params object[] args)
 	{
 		target.GetType().GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Invoke(target, args);
+	}
+
+	/// <summary>What Application.OpenURL and the analytics and ads stand-ins print while the action runs.</summary>
+	protected static string Printed(Action action)
+	{
+		TextWriter console = Console.Out;
+		StringWriter output = new StringWriter();
+		Console.SetOut(output);
+		try { action(); }
+		finally { Console.SetOut(console); }
+		return output.ToString();
+	}
+
+	/// <summary>The ad units the ads stand-in shows while the action runs, space-separated.</summary>
+	protected static string ShownAds(Action action)
+	{
+		return string.Join(" ", Printed(action).Split('\n').Where(l => l.StartsWith("GoogleMobileAds Show: ")).Select(l => l.Substring(22).Trim()));
 	}
 
 	/// <summary>Runs frames until done holds, max frames at the most; says whether it holds.</summary>

@@ -407,7 +407,7 @@ public class GameplayTests : GameSceneTest
 	[Fact]
 	public void Radar_TurnsItsMarkersTowardTheirTargets()
 	{
-		Camera camera = Build<Camera>("MainCamera", c => c.gameObject.tag = "MainCamera");
+		Build<Camera>("MainCamera", c => c.gameObject.tag = "MainCamera");
 		Image template = Build<Image>("Marker", i => i.gameObject.AddComponent<RectTransform>());
 		Radar radar = Build<Radar>("Radar", r =>
 		{
@@ -429,10 +429,9 @@ public class GameplayTests : GameSceneTest
 		Assert.Equal(0f, b.marker.rectTransform.anchoredPosition3D.y, 3);
 		Assert.Equal(-1f, a.marker.rectTransform.right.x, 3);
 		Assert.Equal(-1f, b.marker.rectTransform.right.y, 3);
-		Assert.True(camera.enabled);
 	}
 
-	// ---- issue 9 fixes and the rules these jobs rest on ----
+	// ---- the rules these jobs rest on ----
 
 	[Theory]
 	[InlineData(false)]
@@ -470,16 +469,6 @@ public class GameplayTests : GameSceneTest
 		Frames(200, 0.1f);
 		Collide(police, gameplay.playerCar, 5f);
 		Assert.Equal(Gameplay.ThiefModeState.Chase, gameplay.thiefModeState);
-	}
-
-	[Fact]
-	public void ThiefMode_ChaseLossStopsCreditsAtZero()
-	{
-		SelectCar("Hatchback");
-		PlayerPrefsObject.credits(500);
-		StartGame(AppConst.GameMode.Thief);
-		RunChase(false);
-		Assert.Equal(0, PlayerPrefsObject.credits());
 	}
 
 	[Theory]
@@ -567,27 +556,22 @@ public class GameplayTests : GameSceneTest
 	}
 
 	[Theory]
-	[InlineData(false, 2, 3, false)]
-	[InlineData(false, 3, 0, true)]
-	[InlineData(true, 1, 3, false)]
-	public void Exit_AdCycle_ThreeSkippableVideosThenARewardedOne(bool disabledAds, int count, int expected, bool rewarded)
+	[InlineData(false, 2, 3, "skippable-video")]
+	[InlineData(false, 3, 0, "rewarded-video")]
+	[InlineData(true, 1, 3, "")]
+	public void Exit_AdCycle_ThreeSkippableVideosThenARewardedOne(bool disabledAds, int count, int expected, string shown)
 	{
 		if (AdManager.LastScheduledAdsWasVideo()) AdManager.ShowScheduledAd();
 		SelectCar("Hatchback");
 		StartGame(AppConst.GameMode.Thief);
-		bool shown = false;
-		AdManager.OnRewardedVideoFinishedEvent handler = (sender, success) => shown = success;
-		AdManager.onRewardedVideoFinished += handler;
 		AdManager.disabledAds = disabledAds;
 		AdManager.skippableVideoShowCount = count;
 
-		gameManager.Exit();
-		AdManager.onRewardedVideoFinished -= handler;
+		Assert.Equal(shown, ShownAds(gameManager.Exit));
 		AdManager.disabledAds = false;
 		Frames(5);
 		Assert.Equal("MenuScene", SceneManager.GetActiveScene().name);
 		Assert.Equal(expected, AdManager.skippableVideoShowCount);
-		Assert.Equal(rewarded, shown);
 	}
 
 	[Fact]

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using Firebase.Database;
 using GoogleMobileAds.Api;
 using I2.Loc;
@@ -31,26 +30,6 @@ public abstract class MenuGameTest : GameTest, IDisposable
 		GameObject go = new GameObject(name);
 		if (parent != null) go.transform.SetParent(parent.transform, false);
 		return go.AddComponent<T>();
-	}
-
-	/// <summary>What Application.OpenURL and the analytics tracker print while the action runs.</summary>
-	protected static string Printed(Action action)
-	{
-		TextWriter console = Console.Out;
-		StringWriter output = new StringWriter();
-		Console.SetOut(output);
-		try { action(); }
-		finally { Console.SetOut(console); }
-		return output.ToString();
-	}
-
-	protected static bool BannerShown
-	{
-		get
-		{
-			BannerView banner = (BannerView)typeof(AdManager).GetField("banner", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-			return banner != null && banner.IsShown;
-		}
 	}
 
 	/// <summary>A new app session: objects and cached prefs are gone, the saved prefs stay.</summary>
@@ -179,7 +158,7 @@ public class MenuTests : MenuGameTest
 		Assert.False(menu.updateVersionButton.gameObject.activeSelf);
 		Assert.True(menu.giftButton.gameObject.activeSelf);
 		Assert.Equal("10,000", menu.creditsText.text);
-		Assert.True(BannerShown);
+		Assert.True(BannerView.IsShown);
 	}
 
 	// The gift button needs a locked car that costs more than the credits.
@@ -213,7 +192,7 @@ public class MenuTests : MenuGameTest
 		LoadMenu();
 
 		typeof(Menu).GetMethod(button).Invoke(menu, null);
-		Assert.False(BannerShown);
+		Assert.False(BannerView.IsShown);
 		Frames(4);
 
 		Assert.Equal(scene, SceneManager.GetActiveScene().name);
@@ -271,7 +250,7 @@ public class MenuTests : MenuGameTest
 
 		Click(menu.removeAdsRewardedVideoButton);
 		Assert.True(AdManager.disabledAds);
-		Assert.False(BannerShown);
+		Assert.False(BannerView.IsShown);
 		Assert.Equal(11000, PlayerPrefsObject.credits());
 
 		// With ads off a video reports failure: nothing is paid.

@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using Firebase.Messaging;
+using GoogleMobileAds.Api;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -10,11 +10,6 @@ using Xunit;
 
 public class ServicesTests : MenuGameTest
 {
-	static object Ad(string field)
-	{
-		return typeof(AdManager).GetField(field, BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-	}
-
 	[Fact]
 	public void RegionPushTopic_TheBestRegionPhotonStoredBecomesTheOnlyRegionTopic()
 	{
@@ -147,48 +142,38 @@ public class ServicesTests : MenuGameTest
 	}
 
 	[Fact]
-	public void Ads_Banner_ScheduledAlternation_Skippable_Rewarded_AllStoppedByDisabledAds()
+	public void Ads_Banner_ScheduledAdsAlternate_RewardedVideoButtonReportsItsVideo_AllStoppedByDisabledAds()
 	{
 		AdManager.Init();
 		AdManager.LoadOrShowBanner();
-		Assert.True(BannerShown);
+		Assert.True(BannerView.IsShown);
 		AdManager.HideOrDestroyBanner();
-		Assert.False(BannerShown);
+		Assert.False(BannerView.IsShown);
 
-		// A shown ad is replaced by a fresh request; the scheduled ad alternates.
-		bool video = AdManager.LastScheduledAdsWasVideo();
-		for (int i = 0; i < 2; i++)
-		{
-			object interstitial = Ad("interstitial"), skippable = Ad("skippableVideo");
-			AdManager.ShowScheduledAd();
-			Assert.Equal(video, interstitial != Ad("interstitial"));
-			Assert.Equal(!video, skippable != Ad("skippableVideo"));
-			video = !video;
-			Assert.Equal(video, AdManager.LastScheduledAdsWasVideo());
-		}
-		object before = Ad("skippableVideo");
-		AdManager.ShowSkippableVideo();
-		Assert.NotSame(before, Ad("skippableVideo"));
+		// The scheduled ad alternates; each kind shows again, from a fresh request, on its next turn.
+		string first = AdManager.LastScheduledAdsWasVideo() ? "interstitial" : "skippable-video";
+		string second = first == "interstitial" ? "skippable-video" : "interstitial";
+		Assert.Equal(new[] { first, second, first, second }, Enumerable.Range(0, 4).Select(i => ShownAds(AdManager.ShowScheduledAd)));
 
+		RewardedVideoButton button = Build<RewardedVideoButton>("VideoButton");
 		List<bool> rewarded = new List<bool>();
-		AdManager.OnRewardedVideoFinishedEvent handler = (sender, success) => rewarded.Add(success);
-		AdManager.onRewardedVideoFinished += handler;
-		try
+		button.onRewardedVideoFinished.AddListener((sender, success) => rewarded.Add(sender == button && success));
+		Assert.Equal("rewarded-video", ShownAds(() => Click(button)));
+
+		AdManager.LoadOrShowBanner();
+		AdManager.disabledAds = true;
+		Assert.False(BannerView.IsShown);
+		Assert.Equal("", ShownAds(() =>
 		{
-			AdManager.ShowRewardedVideo();
 			AdManager.LoadOrShowBanner();
-			AdManager.disabledAds = true;
-			Assert.False(BannerShown);
-			AdManager.LoadOrShowBanner();
-			before = Ad("interstitial");
 			AdManager.ShowScheduledAd();
-			AdManager.ShowRewardedVideo();
-		}
-		finally { AdManager.onRewardedVideoFinished -= handler; }
+			Click(button);
+		}));
+		Assert.False(BannerView.IsShown);
 		Assert.Equal(new[] { true, false }, rewarded);
-		Assert.False(BannerShown);
-		Assert.Same(before, Ad("interstitial"));
-		Assert.Equal(video, AdManager.LastScheduledAdsWasVideo());
+		// A scheduled ad that was not shown keeps the alternation where it was.
+		AdManager.disabledAds = false;
+		Assert.Equal(first, ShownAds(AdManager.ShowScheduledAd));
 	}
 
 	[Fact]
