@@ -1,5 +1,6 @@
-// Stand-in for I2 Localization's Localize component (I2.Loc): the term modifications and the last main
-// translation (none, as no translation table ships).
+// Stand-in for I2 Localization's Localize component (I2.Loc): the term modifications, and the main
+// translation it publishes whenever it localizes (when enabled and at every language change): its
+// term translated for the current language, or the term itself when the table has none.
 using UnityEngine;
 
 namespace I2.Loc
@@ -9,5 +10,26 @@ namespace I2.Loc
 		public enum TermModification { DontModify, ToUpper, ToLower, ToUpperFirst, ToTitle }
 
 		public static string MainTranslation;
+
+		public string Term;
+
+		void OnEnable()
+		{
+			LocalizationManager.OnLocalizeEvent += OnLocalize;
+			OnLocalize();
+		}
+
+		void OnDisable()
+		{
+			LocalizationManager.OnLocalizeEvent -= OnLocalize;
+		}
+
+		void OnLocalize()
+		{
+			if (!LocalizationManager.TryGetTermTranslation(Term, out MainTranslation))
+			{
+				MainTranslation = Term;
+			}
+		}
 	}
 }

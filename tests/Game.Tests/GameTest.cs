@@ -23,6 +23,8 @@ public abstract class GameTest : IDisposable
 		foreach (GameObject go in GameObject.live.ToArray()) UnityEngine.Object.DestroyNow(go);
 		Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Environment.ProcessId);
 		PlayerPrefs.DeleteAll();
+		// The language is taken back from the prefs just emptied: English.
+		I2.Loc.LocalizationManager.Restart();
 		Time.timeScale = 1f;
 		// The saved-state object keeps read values in memory; the prefs file was just emptied.
 		PlayerPrefsObject.Reset();

@@ -18,7 +18,6 @@ public abstract class MenuGameTest : GameTest, IDisposable
 	public new void Dispose()
 	{
 		AdManager.disabledAds = false;
-		LocalizationManager.CurrentLanguage = "English";
 		Localize.MainTranslation = null;
 		FirebaseDatabase.DocumentPath = null;
 		EngineLoop.quitRequested = false;
@@ -37,6 +36,7 @@ public abstract class MenuGameTest : GameTest, IDisposable
 	{
 		foreach (GameObject go in GameObject.live.ToArray()) UnityEngine.Object.DestroyNow(go);
 		PlayerPrefsObject.Reset();
+		LocalizationManager.Restart();
 	}
 
 	static Toggle Toggle(Component parent, string name, UnityEngine.Events.UnityAction<bool> handler)
@@ -298,17 +298,18 @@ public class MenuTests : MenuGameTest
 	}
 
 	[Fact]
-	public void Language_SpanishToggle_ReformatsCredits_TranslatesOptions_SelectorShowsIt()
+	public void Language_SpanishToggle_ReformatsCredits_TranslatesOptions_SelectorShowsIt_KeptAcrossStarts()
 	{
 		OptionsPanel options = BuildOptions();
 		CreditsText credits = New<CreditsText>("Credits");
 		LanguageSelector selector = BuildLanguages();
+		// A label the scene localizes; its translation lets the dropdown rebuild its options.
+		Build<Localize>("LanguageTitle", l => l.Term = "LANGUAGE");
 		Frames(1);
 		Assert.Equal("10,000", credits.text);
 		Assert.True(Control<Toggle>(selector, "English").isOn);
+		Assert.Equal(new[] { "Joystick", "Buttons" }, Control<Dropdown>(options, "Steering").options.Select(o => o.text));
 
-		// A Localize label in the scene has translated its term.
-		Localize.MainTranslation = "Idioma";
 		// The toggle group switches English off, then Spanish on.
 		Control<Toggle>(selector, "English").isOn = false;
 		Control<Toggle>(selector, "Spanish").isOn = true;
@@ -320,9 +321,13 @@ public class MenuTests : MenuGameTest
 		Frames(1);
 		Assert.Equal("1.234.567", number.GetComponent<Text>().text);
 
+		Restart();
 		selector = BuildLanguages();
 		Assert.False(Control<Toggle>(selector, "English").isOn);
 		Assert.True(Control<Toggle>(selector, "Spanish").isOn);
+		credits = New<CreditsText>("Credits");
+		Frames(1);
+		Assert.Equal("10.000", credits.text);
 	}
 
 	static LanguageSelector BuildLanguages()

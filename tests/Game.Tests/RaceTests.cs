@@ -156,6 +156,7 @@ public class RaceTests : GameSceneTest
 		Assert.Equal(place, rc.playerRaceDriver.finalPosition);
 		Assert.Equal("P0" + place, game.raceHUD.playerPositionText.text);
 		Assert.True(game.raceHUD.finalRewardText.gameObject.activeSelf);
+		Assert.Equal("You have earned " + (credits - 850).ToString("N0") + " credits", game.raceHUD.finalRewardText.text);
 
 		ExitRace();
 		Assert.Equal(credits, PlayerPrefsObject.credits());
