@@ -194,5 +194,10 @@ public class RaceDriver : MonoBehaviour
 		// On the first lap, lapStartTime is 0, so lastLapTime holds the absolute time.
 		lastLapTime = time - lapStartTime;
 		lapStartTime = time;
+		if(lap > 1)
+		{
+			diffLastBestLapTime = lastLapTime - bestLapTime;
+			bestLapTime = Mathf.Min(lastLapTime, bestLapTime);
+		}
 	}
 }

@@ -84,11 +84,21 @@ public class RaceHUD : MonoBehaviour
 			lastPlayerPosition = playerRaceDriver.position;
 		}
 
-		// lastPlayerLap is never updated here, so once the lap differs the text is rebuilt every
-		// frame.
+		raceTimeText.text = string.Format("T{0}", CommonHelper.GetFormattedTimeInMinutes(raceController.elapsedTime));
+		if(!showingLapTimeResult)
+		{
+			lapTimeText.text = CommonHelper.GetFormattedTimeInMinutes(playerRaceDriver.lapTime);
+		}
+
+		// Each lap closed after the race start (lap 1) shows its time for a while.
 		if(lastPlayerLap != playerRaceDriver.lap)
 		{
 			playerElapsedLapsText.text = string.Format("|{0}{1:D2}", lapInitial, playerRaceDriver.lap);
+			if(playerRaceDriver.lap > 1)
+			{
+				StartCoroutine(ShowLapTimeResult());
+			}
+			lastPlayerLap = playerRaceDriver.lap;
 		}
 	}
 
@@ -167,6 +177,7 @@ public class RaceHUD : MonoBehaviour
 	private void OnRaceEnd()
 	{
 		messageText.text = LocalizationHelper.GetTermTranslation("FINISHED_RACE", Localize.TermModification.ToTitle);
+		StartCoroutine(BlankMessageTextCoroutine());
 	}
 
 	private IEnumerator ShowLapTimeResult()

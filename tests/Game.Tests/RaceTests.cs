@@ -253,25 +253,21 @@ public class RaceTests : GameSceneTest
 	}
 
 	[Fact]
-	public void RaceHudAndSemaphore_FollowTheCountdown()
+	public void RaceHudAndSemaphore_FollowTheCountdownAndTheRace()
 	{
 		Track t = BuildTrack(SceneManager.GetActiveScene());
 		RaceController race = t.controller;
 		GameObject[][] rows = { t.semaphore.firstLightsRow, t.semaphore.secondLightsRow, t.semaphore.thirdLightsRow };
 		RaceHUD hud = RaceHud(new GameObject("UI"));
 		hud.gameObject.SetActive(true);
-		RaceDriver driver = Build<RaceDriver>("Driver", d =>
-		{
-			d.gridPosition = 2;
-			d.isPlayer = true;
-			d.positionSensorTransform = d.transform;
-			d.track = race.track;
-		});
+		RaceDriver driver = Driver(race, 2);
+		race.Init();
 		hud.SetRaceController(race, driver);
 		Assert.False(hud.hideControls[0].gameObject.activeSelf);
 		Assert.Equal("|03", hud.raceLapsText.text);
 		Assert.Equal("P03", hud.playerPositionText.text);
-		Frames(1);
+		// Whole seconds from here, so the times below read exactly.
+		Frames(1, Mathf.Ceil(Time.time) - Time.time);
 
 		race.StartCountdown(3);
 		Frames(3, 1f);
@@ -284,6 +280,31 @@ public class RaceTests : GameSceneTest
 		Assert.Equal(RaceController.RaceState.Racing, race.raceState);
 		Assert.Equal(new[] { false, false, false }, rows.Select(r => r[0].activeSelf));
 		Assert.Equal(string.Empty, hud.messageText.text);
+
+		// Crossing the line starts lap 1 and the race time; laps of 20 s, 15 s and 18 s follow.
+		Action<int> lap = seconds =>
+		{
+			foreach (int i in new[] { 1, 2 }) Send(t.splits[i], "OnTriggerEnter", driver.GetComponent<Collider>());
+			Frames(seconds, 1f);
+			Send(t.splits[0], "OnTriggerEnter", driver.GetComponent<Collider>());
+			Frames(1, 0f);
+		};
+		lap(0);
+		Frames(3, 1f);
+		Assert.Equal(("T00:03.000", "00:03.000"), (hud.raceTimeText.text, hud.lapTimeText.text));
+		lap(17);
+		Assert.Equal("T00:20.000", hud.lapTimeText.text);
+		Frames(4, 1f);
+		Assert.Equal("T00:20.000", hud.lapTimeText.text);
+		Frames(2, 1f);
+		Assert.Equal(("T00:26.000", "00:06.000"), (hud.raceTimeText.text, hud.lapTimeText.text));
+		lap(9);
+		Assert.Equal("T00:15.000 (+5.000)", hud.lapTimeText.text);
+		lap(18);
+		Assert.Equal(("T00:53.000", "T00:18.000 (-3.000)"), (hud.raceTimeText.text, hud.lapTimeText.text));
+		Assert.NotEqual(string.Empty, hud.messageText.text);
+		Frames(5, 1f);
+		Assert.Equal(("T00:53.000", string.Empty), (hud.raceTimeText.text, hud.messageText.text));
 	}
 
 	static RaceDriver Driver(RaceController rc, int grid)
