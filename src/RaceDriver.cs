@@ -196,7 +196,7 @@ public class RaceDriver : MonoBehaviour
 		lapStartTime = time;
 		if(lap > 1)
 		{
-			diffLastBestLapTime = lastLapTime - bestLapTime;
+			diffLastBestLapTime = bestLapTime - lastLapTime;
 			bestLapTime = Mathf.Min(lastLapTime, bestLapTime);
 		}
 	}

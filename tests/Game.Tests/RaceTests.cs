@@ -299,9 +299,9 @@ public class RaceTests : GameSceneTest
 		Frames(2, 1f);
 		Assert.Equal(("T00:26.000", "00:06.000"), (hud.raceTimeText.text, hud.lapTimeText.text));
 		lap(9);
-		Assert.Equal("T00:15.000 (+5.000)", hud.lapTimeText.text);
+		Assert.Equal("T00:15.000 (-5.000)", hud.lapTimeText.text);
 		lap(18);
-		Assert.Equal(("T00:53.000", "T00:18.000 (-3.000)"), (hud.raceTimeText.text, hud.lapTimeText.text));
+		Assert.Equal(("T00:53.000", "T00:18.000 (+3.000)"), (hud.raceTimeText.text, hud.lapTimeText.text));
 		Assert.NotEqual(string.Empty, hud.messageText.text);
 		Frames(5, 1f);
 		Assert.Equal(("T00:53.000", string.Empty), (hud.raceTimeText.text, hud.messageText.text));
