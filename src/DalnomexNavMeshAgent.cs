@@ -82,6 +82,11 @@ public class DalnomexNavMeshAgent : MonoBehaviour
 	/// </summary>
 	public DalnomexNavMeshPath path { get; set; }
 
+	/// <summary>
+	/// Set while the agent's path was still pending at the last <see cref="SetDestination"/>.
+	/// </summary>
+	bool copyPending;
+
 	#endregion
 
 	#region Methods
@@ -111,6 +116,18 @@ public class DalnomexNavMeshAgent : MonoBehaviour
 	}
 
 	/// <summary>
+	/// Copies the agent's path once a pending one has been computed.
+	/// </summary>
+	protected virtual void Update()
+	{
+		if (copyPending && !agent.pathPending)
+		{
+			copyPending = false;
+			path.NavMeshPathToPath(agent.path);
+		}
+	}
+
+	/// <summary>
 	/// Sets the destination for the agent.
 	/// </summary>
 	/// <param name="target">A <see cref="Vector3">world space position</see>.</param>
@@ -129,8 +146,9 @@ public class DalnomexNavMeshAgent : MonoBehaviour
 
 		if (isDone)
 		{
-			// The agent's path can still be pending right after SetDestination, so the copy may
-			// hold fewer than two corners and show no path.
+			// The agent's path can still be pending right after SetDestination; Update copies it
+			// again once it is computed.
+			copyPending = agent.pathPending;
 			path.NavMeshPathToPath(agent.path);
 		}
 

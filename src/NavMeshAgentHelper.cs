@@ -53,7 +53,7 @@ public static class NavMeshAgentHelper
 
     public static Vector3 NormalizedDesiredVelocity(this NavMeshAgent agent, Transform transform = null, bool ignoreY = true)
 	{
-		Vector3 localDesiredVelocity = Vector3.zero;
+		Vector3 localDesiredVelocity = agent.desiredVelocity;
 		
         if (transform != null)
         {
@@ -62,7 +62,8 @@ public static class NavMeshAgentHelper
 
         if (localDesiredVelocity != Vector3.zero)
         {
-            localDesiredVelocity.y = 0f;
+            if (ignoreY)
+                localDesiredVelocity.y = 0f;
             localDesiredVelocity.Normalize();
         }
         

@@ -52,8 +52,7 @@ public class VehicleNetworkTestAI : VehicleAI {
         // get main getatwayCar
         Car collisionRoot = collision.gameObject.GetComponentInParent<Car>();
         if (otherCar == collisionRoot) {
-            // The earlier change ends only on a later collision after its timeout; nothing else
-            // clears it.
+            // An earlier change whose timeout has passed ends here, so a new one can start.
             if (changingDirection && Time.time > changingDirectionTimeout) {
                 changingDirection = false;
                 changingDirectionTimeout = 0;
@@ -128,6 +127,9 @@ public class VehicleNetworkTestAI : VehicleAI {
                         // went out of the list of control points and need to search the last
                         tf = spline.GetNearestPointTF(local, out nearest, currentCP.ControlPointIndex - 1);
                     }
+                } else {
+                    // the first control point has no segment before it
+                    tf = spline.GetNearestPointTF(local, out nearest, currentCP.ControlPointIndex, currentCP.ControlPointIndex + 1);
                 }
             }
 
@@ -157,6 +159,7 @@ public class VehicleNetworkTestAI : VehicleAI {
                     if (index >= 0) {
                         currentCP = conns[index];
                         spline = currentCP.Spline;
+                        local = GameObjectHelper.ToLocalPosition(spline, transform.position);
                         tf = spline.GetNearestPointTF(local, out nearest);
                         destination = spline.MoveByLengthFast(ref tf, ref direction, splineCornerLength, CurvyClamping.Loop);
                         currentCP = spline.TFToSegment(tf, CurvyClamping.Loop);
@@ -188,6 +191,10 @@ public class VehicleNetworkTestAI : VehicleAI {
     /// done.
     /// </summary>
     protected virtual bool ChangeDirection() {
+        // the direction change ends once its timeout has passed
+        if (changingDirection && Time.time > changingDirectionTimeout) {
+            changingDirection = false;
+        }
         if (!changingDirection) {
             var curveDirection = spline.GetTangentFast(tf);
 

@@ -1,6 +1,8 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using FluffyUnderware.Curvy;
 using UnityEngine;
@@ -97,6 +99,45 @@ public class WorldTests : GameTest
 		Assert.True(RunUntil(() => { Drive(chaser.controller, 0.1f); return Vector3.Distance(chaser.transform.position, target.position) < 2.5f; }, 200));
 	}
 
+	[Fact]
+	public void AIDriving_NetworkTestDriverKeepsToItsPlaceOnTheSpline_TurnsAfterAHit_AndTakesABranch()
+	{
+		CurvySpline circuit = Circuit();
+		// A branch from the circuit's second control point, under a moved root: world (0,0,100) to (60,0,180).
+		GameObject root = new GameObject("Branch");
+		root.transform.position = new Vector3(50f, 0f, 0f);
+		CurvySpline branch = Spline(root, "Road", new Vector3(-50f, 0f, 100f), new Vector3(10f, 0f, 180f));
+		CurvyConnection joint = new GameObject("Joint").AddComponent<CurvyConnection>();
+		// The scene file's part: the connection and its control points refer to each other.
+		BindingFlags field = BindingFlags.Instance | BindingFlags.NonPublic;
+		typeof(CurvyConnection).GetField("m_ControlPoints", field).SetValue(joint, new List<CurvySplineSegment> { circuit.ControlPoints[1], branch.ControlPoints[0] });
+		foreach (CurvySplineSegment cp in new[] { circuit.ControlPoints[1], branch.ControlPoints[0] }) typeof(CurvySplineSegment).GetField("m_Connection", field).SetValue(cp, joint);
+
+		Car other = SpawnCar("Hatchback", Car.Mode.Race, new Vector3(-20f, 0.4f, 50f));
+		VehicleNetworkTestAI driver = Vehicle<VehicleNetworkTestAI>(new Vector3(0f, 0f, 10f), a => { a.spline = circuit; a.target = other.transform; });
+		Frames(1, 0.1f);
+		// A hard hit by the chased car sends the driver onto the spline.
+		Send(driver, "OnCollisionEnter", new Collision(other.GetComponentInChildren<BoxCollider>().gameObject, new Vector3(0f, 0f, 12f)));
+		Assert.Equal(VehicleNetworkTestAI.State.FollowSpline, driver.ntTestState);
+		Frames(3, 0.1f);
+		// Standing 10 m up the first side, it aims three corner lengths ahead, frame after frame.
+		Assert.Equal(new Vector3(0f, 0f, 55f), driver.destination);
+		// Turned round, it keeps its direction for the 2 s after the hit, then follows its heading.
+		driver.transform.rotation = Quaternion.Euler(0f, 180f, 0f);
+		Frames(5, 0.1f);
+		Assert.Equal(1, driver.direction);
+		Frames(15, 0.1f);
+		Assert.Equal(-1, driver.direction);
+
+		// Just before the junction (seed 2: the random pick takes the branch), the branch is searched
+		// from where the car stands.
+		UnityEngine.Random.InitState(2);
+		VehicleNetworkTestAI brancher = Vehicle<VehicleNetworkTestAI>(new Vector3(0f, 0f, 90f), a => { a.spline = circuit; a.ntTestState = VehicleNetworkTestAI.State.FollowSpline; });
+		Frames(1, 0.1f);
+		Assert.Equal(branch, brancher.spline);
+		Assert.True(Vector3.Distance(new Vector3(27f, 0f, 136f), brancher.destination) < 0.01f);
+	}
+
 	/// <summary>The physics engine's part for one step: the car's inputs accelerate, brake and turn it.</summary>
 	static void Drive(EVP.VehicleController car, float dt)
 	{
@@ -124,6 +165,7 @@ public class WorldTests : GameTest
 		walker.agent = go.AddComponent<NavMeshAgent>();
 		go.SetActive(true);
 		Assert.True(walker.SetDestination(new Vector3(0f, 0f, 30f)));
+		Assert.Equal(Vector3.forward, walker.agent.NormalizedDesiredVelocity());
 		Assert.True(walker.hasPath);
 		Assert.Equal(30f, walker.path.length, 3);
 		walker.SetDestination(Vector3.zero);
