@@ -77,9 +77,8 @@ public class DalnomexNavMeshPath
 	/// </summary>
 	public virtual void Clear()
 	{
-		// Length is left unchanged here, so it stays stale after Clear until corners are added
-		// again.
 		corners.Clear();
+		length = 0;
 	}
 
 	/// <summary>
@@ -90,8 +89,7 @@ public class DalnomexNavMeshPath
 	{
 		Clear();
 
-		// Paths with fewer than two corners leave the list empty while length keeps its earlier
-		// value.
+		// Paths with fewer than two corners leave the list empty and the length 0.
 		if (navMeshPath == null || navMeshPath.corners == null || navMeshPath.corners.Length < 2)
 		{
 			return;

@@ -516,11 +516,14 @@ public class VehicleAI : MonoBehaviour {
     /// that. Yaw is kept; roll, pitch and velocities are reset.
     /// </summary>
     protected virtual void CarReset() {
+        // the count starts again whenever the car is not slow and flipped
+        float flippedTime = resetTime;
+        resetTime = 0;
         if (Mathf.Abs(controller.speed) < 1.4f && rb.isKinematic == false) {
             // flipped
             if (transform.eulerAngles.z < 300) {
                 if (transform.eulerAngles.z > 60) {
-                    resetTime += Time.deltaTime;
+                    resetTime = flippedTime + Time.deltaTime;
                     if (resetTime > resetTimeout) {
                         // reset to up
                         var temp = transform.rotation;

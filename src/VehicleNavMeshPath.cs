@@ -49,17 +49,15 @@ public class VehicleNavMeshPath {
         }
     }
 
-    /// <summary>
-    /// Length is kept here; the next AddCorner resets it when the list is empty.
-    /// </summary>
     public virtual void Clear() {
         corners.Clear();
+        length = 0;
     }
 
     public virtual void NavMeshPathToPath(NavMeshPath navMeshPath) {
         Clear();
 
-        // Paths with fewer than two corners leave the list empty and the old length unchanged.
+        // Paths with fewer than two corners leave the list empty and the length 0.
         if (navMeshPath == null || navMeshPath.corners == null || navMeshPath.corners.Length < 2) return;
 
         length = 0;

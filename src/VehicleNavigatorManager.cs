@@ -45,7 +45,7 @@ public class VehicleNavigatorManager : MonoBehaviour {
             if (vehicles[i].UpdateDestination()) {
                 // On failure the frame is not moved, so the request repeats every frame until one
                 // succeeds.
-                vehicles[i].nextFrameNavManagerUpdate = Time.frameCount + vehicles.Count + i;
+                vehicles[i].nextFrameNavManagerUpdate = Time.frameCount + vehicles.Count;
             }
         }
     }

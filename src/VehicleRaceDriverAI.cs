@@ -147,8 +147,7 @@ public class VehicleRaceDriverAI : VehicleAI
                 {
                     currentTrack = alternativeTrack;
 
-                    // The timeout only records when the lane change began; the check below clears
-                    // it but never switches back.
+                    // After the timeout the check below switches back to the main track.
                     alternativeTrackTimeout = Time.time + alternativeTrackTime;
                 }
                 else if (currentTrack == alternativeTrack)
@@ -170,6 +169,8 @@ public class VehicleRaceDriverAI : VehicleAI
             {
                 if (currentTrack == alternativeTrack)
                 {
+                    currentTrack = track;
+
                     alternativeTrackTimeout = 0.0f;
                 }
             }

@@ -98,7 +98,7 @@ public class VehicleThiefAI : VehicleAI
 
 		Car car = collision.gameObject.GetComponentInParent<Car>();
 
-		if (targetCar != car)
+		if (targetCar == null || targetCar != car)
 		{
 			return;
 		}
