@@ -928,11 +928,12 @@ public class Car : MonoBehaviour
     }
 
     /// <summary>
-    /// With no argument the siren is toggled. False forces it off, and lights follow the siren.
+    /// With no argument the siren is toggled. False forces it off, true forces it on, and lights
+    /// follow the siren.
     /// </summary>
     public void TogglePoliceSiren(bool? enable = null)
     {
-        if (IsPoliceSirenPlaying() || (enable != null && !enable.Value))
+        if ((enable == null && IsPoliceSirenPlaying()) || (enable != null && !enable.Value))
         {
             StopPoliceSiren();
             TurnOffPoliceLights();

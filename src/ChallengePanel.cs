@@ -62,16 +62,13 @@ public class ChallengePanel : MonoBehaviour
 
     public void Show(bool fading = false)
     {
-        // hasCredits is read before ComputePriceAndRewards runs, so the button state uses the
-        // leveledPrice left from the previous computation.
-        creditsButton.interactable = hasCredits;
-
         if (fading) fade.FadeIn();
         else this.Activate(true);
 
         // Prices are recomputed on every Show because they depend on the saved level and the
-        // player's car class.
+        // player's car class; hasCredits reads the new leveledPrice.
         challengeManager.active.ComputePriceAndRewards();
+        creditsButton.interactable = hasCredits;
 
         rewardText.text = challengeManager.active.leveledReward.ToString("N0", LocalizationHelper.cultureInfo);
         priceText.text = challengeManager.active.leveledPrice.ToString("N0", LocalizationHelper.cultureInfo);

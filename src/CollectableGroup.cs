@@ -222,12 +222,11 @@ public class CollectableGroup : MonoBehaviour
 
 		isDone = pp.isDone;
 
-		// A finished group reports all items as remaining; callers must check isDone rather than
-		// read remainingItems as zero.
+		// A finished group has no items left to pick up.
 		if (pp.isDone)
 		{
 			totalItems = pp.totalItems;
-			remainingItems = totalItems;
+			remainingItems = 0;
 		}
 		else
 		{

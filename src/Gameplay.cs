@@ -236,10 +236,8 @@ public class Gameplay : MonoBehaviour
             }
 
             SceneManager.sceneLoaded -= OnCityAdditiveSceneLoaded;
+            citySceneLoaded = true;
         }
-
-        // The flag is set on every scene load, not only when the city scene loads.
-        citySceneLoaded = true;
     }
 
     void OnEnable()
@@ -326,7 +324,7 @@ public class Gameplay : MonoBehaviour
         input.SetSteeringMode(PlayerPrefsObject.steeringMode());
 
         Resources.UnloadUnusedAssets();
-        // The loading panel stays up until a scene has loaded, then for another 0.25 s.
+        // The loading panel stays up until the city scene has loaded, then for another 0.25 s.
         yield return new WaitUntil(() => citySceneLoaded);
 
         yield return new WaitForSeconds(0.25f);
@@ -1752,7 +1750,7 @@ public class Gameplay : MonoBehaviour
     {
         MonoBehaviourHelper.SetTimeout(this, () =>
         {
-            int bonus = Mathf.RoundToInt(GameSettings.creditsByCatching * opponentLevel) * Mathf.Abs((int)playerCar.carClass - 3);
+            int bonus = Mathf.RoundToInt(GameSettings.creditsByLose * opponentLevel) * Mathf.Abs((int)playerCar.carClass - 3);
             int credits = GameSettings.creditsByLose + bonus;
             SetCredits(-credits, string.Format("{0} (-{1})", credits, bonus), creditsNegativeColor);
             SaveMetrics();

@@ -137,16 +137,17 @@ public class HUD : MonoBehaviour {
 				image.fillAmount = Mathf.Clamp01(playerCar.engineRPM / playerCar.maxEngineRPM);
 			break;
 			case Type.AllowedSpeedTotalDistance:
-			case Type.AllowedSpeedElapsedTime:
 			case Type.NotAllowedSpeedTotalDistance:
-			case Type.NotAllowedSpeedElapsedTime:
-			// All five distance types share this branch and all show the chase distance.
+			// All three distance types share this branch and all show the chase distance.
 			case Type.ChaseTotalDistance:
 				if(!string.IsNullOrEmpty(localization))
 					text.text = string.Format("{2}\n{0:0.0} {1}", gameplay.chaseDistance * MathHelper.m2Km * gameplay.unitLengthFactor, gameplay.unitLengthLabel, localization);
 				else
 					text.text = string.Format("{0:0.0} {1}", gameplay.chaseDistance * MathHelper.m2Km * gameplay.unitLengthFactor, gameplay.unitLengthLabel);
 			break;
+			case Type.AllowedSpeedElapsedTime:
+			case Type.NotAllowedSpeedElapsedTime:
+			// All three elapsed-time types share this branch and all show the chase elapsed time.
 			case Type.ChaseElapsedTime:
 				if(!string.IsNullOrEmpty(localization))
 					text.text = string.Format("{1}\n{0}", CommonHelper.GetFormattedTimeInMinutes(gameplay.chaseElapsedTime), localization);

@@ -103,22 +103,18 @@ public class RaceController : MonoBehaviour
 
 	public void Init()
 	{
-		// Splits are chained into a loop in array order, and only when direction is positive. When
-		// direction is not positive, next is never set and lap detection relies on links made
-		// somewhere else.
-		if(direction > 0)
+		// Splits are chained into a loop in array order, the order the cars pass them, whatever
+		// the direction: direction only says which way the race runs along the track spline.
+		for(int i = 0; i < splits.Length; i++)
 		{
-			for(int i = 0; i < splits.Length; i++)
+			splits[i].onEnter.AddListener(Splits_OnEnter);
+			if(i < splits.Length - 1)
 			{
-				splits[i].onEnter.AddListener(Splits_OnEnter);
-				if(i < splits.Length - 1)
-				{
-					splits[i].next = splits[i + 1];
-				}
-				else
-				{
-					splits[i].next = splits[0];
-				}
+				splits[i].next = splits[i + 1];
+			}
+			else
+			{
+				splits[i].next = splits[0];
 			}
 		}
 

@@ -194,8 +194,8 @@ public class GameplayTests : GameSceneTest
 		Collide(next, player, 10f);
 		next.transform.position = player.transform.position + Vector3.forward * 100f;
 		Frames(90, 0.1f);
-		// Escaped after 5 s out of radius and sight: 500 + round(1500 * level 0.80).
-		Assert.Equal(12625 - 1700, PlayerPrefsObject.credits());
+		// Escaped after 5 s out of radius and sight: 500 + round(500 * level 0.80).
+		Assert.Equal(12625 - 900, PlayerPrefsObject.credits());
 		Assert.Equal("0.80", SavedLevel("thiefGameLevel").level);
 		Assert.False(SavedLevel("thiefGameLevel").won);
 	}
@@ -342,7 +342,8 @@ public class GameplayTests : GameSceneTest
 		PlayerPrefsObject.unit(1);
 		PlayerPrefsObject.chaseCount(3);
 		PlayerPrefsObject.numberOfEscapes(1);
-		Text speed = null, distance = null, chases = null;
+		PlayerPrefsObject.chaseElapsedTime(75.5f);
+		Text speed = null, distance = null, chases = null, allowedTime = null;
 		Gauge gauge = null;
 		Toggle kmh = null, mph = null;
 		StartGame(AppConst.GameMode.Thief, (g, root) =>
@@ -358,6 +359,7 @@ public class GameplayTests : GameSceneTest
 			speed = hud(HUD.Type.Speed);
 			distance = hud(HUD.Type.TotalDistance);
 			chases = hud(HUD.Type.ChaseCounts);
+			allowedTime = hud(HUD.Type.AllowedSpeedElapsedTime);
 			gauge = Child<Gauge>(root, "Gauge", true);
 			gauge.gameplay = g;
 			gauge.arrow = Child<RectTransform>(gauge.gameObject, "Arrow");
@@ -378,6 +380,7 @@ public class GameplayTests : GameSceneTest
 		Assert.Equal("22", speed.text);
 		Assert.Equal("0.9 Mi", distance.text);
 		Assert.Equal("3 (1/2)", chases.text);
+		Assert.Equal("01:15.500", allowedTime.text);
 		float needle = Mathf.Lerp(gauge.fromAngle, gauge.toAngle, Mathf.Clamp01(player.engineRPM / player.maxEngineRPM)) + gauge.angleOffset;
 		Assert.True(player.engineRPM > 0f);
 		Assert.Equal(0f, Mathf.DeltaAngle(needle, gauge.arrow.eulerAngles.z), 0);
@@ -429,6 +432,10 @@ public class GameplayTests : GameSceneTest
 		Assert.Equal(0f, b.marker.rectTransform.anchoredPosition3D.y, 3);
 		Assert.Equal(-1f, a.marker.rectTransform.right.x, 3);
 		Assert.Equal(-1f, b.marker.rectTransform.right.y, 3);
+
+		radar.RemoveMarker(behind);
+		Frames(1);
+		Assert.True(b.marker == null);
 	}
 
 	// ---- the rules these jobs rest on ----
@@ -540,7 +547,7 @@ public class GameplayTests : GameSceneTest
 		CollectableGroup.GetCollectableGroupStatus(a, out remaining, out total, out done);
 		Assert.Equal(new object[] { 1, 2, false }, new object[] { remaining, total, done });
 		CollectableGroup.GetCollectableGroupStatus(b, out remaining, out total, out done);
-		Assert.True(done);
+		Assert.Equal(new object[] { 0, 1, true }, new object[] { remaining, total, done });
 	}
 
 	// The default level and the steps by a win or a loss are checked by the chase tests above.

@@ -230,6 +230,8 @@ public class RaceTests : GameSceneTest
 			Assert.True(car.policeSiren.isPlaying);
 			remote.photonView.RPC("TogglePoliceSirenRPC", PhotonTargets.All, true);
 			Assert.True(remote.policeSiren.isPlaying);
+			remote.photonView.RPC("TogglePoliceSirenRPC", PhotonTargets.All, true);
+			Assert.True(remote.policeSiren.isPlaying);
 			game.OnPaused(true);
 			remote.photonView.RPC("PausedRPC", PhotonTargets.All, true);
 			Assert.False(remote.gameObject.activeSelf);
@@ -318,13 +320,16 @@ public class RaceTests : GameSceneTest
 		return d;
 	}
 
-	[Fact]
-	public void RaceRules_LapsCountOnlyInSplitOrder_PositionsFollowDistanceThenFinishOrder()
+	[Theory]
+	[InlineData(1)]
+	[InlineData(-1)]
+	public void RaceRules_LapsCountOnlyInSplitOrder_PositionsFollowDistanceThenFinishOrder(int direction)
 	{
 		Track t = BuildTrack(SceneManager.GetActiveScene());
 		RaceController rc = t.controller;
 		RaceTrackSplit[] s = t.splits;
 		rc.laps = 1;
+		rc.direction = direction;
 		RaceDriver a = Driver(rc, 1), b = Driver(rc, 2), c = Driver(rc, 3);
 		rc.Init();
 		Frames(1);
