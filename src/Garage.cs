@@ -142,10 +142,10 @@ public class Garage : MonoBehaviour {
             selectedCarSetting = AppConst.garageScene.selectedCarSetting;
         }
 
-        // Last fallback. The next line dereferences the setting, so this call must not return null
-        // here.
+        // Last fallback: the stored selection, else the first selectable car, as the next line
+        // dereferences the setting.
         if (selectedCarSetting == null)
-            selectedCarSetting = GameSettings.GetSelectedCarSetting ();
+            selectedCarSetting = GameSettings.GetSelectedCarSetting () ?? GameSettings.GetFirstCarSetting ();
 
         Car selectedCarPrefab = GameSettings.GetCarPrefab (selectedCarSetting.name);
 
@@ -482,9 +482,11 @@ public class Garage : MonoBehaviour {
     }
 
     public void OnClickGiftButton () {
-        if (rewardedVideoGiftCarSetting != null){
-            InstantiateCurrentSelectedCar (GameSettings.GetCarPrefab (rewardedVideoGiftCarSetting.name));
-            GarageCarouselItem gci = SetSelectedGarageCarouselItem (rewardedVideoGiftCarSetting.name);
+        // Update makes the button interactable for either gift car, the video gift first.
+        GameSettings.CarGameSetting giftCarSetting = rewardedVideoGiftCarSetting ?? shareGiftCarSetting;
+        if (giftCarSetting != null){
+            InstantiateCurrentSelectedCar (GameSettings.GetCarPrefab (giftCarSetting.name));
+            GarageCarouselItem gci = SetSelectedGarageCarouselItem (giftCarSetting.name);
             // Scrolls the carousel so the gift car is centred.
             carouselScrollRect.horizontalNormalizedPosition = gci.normalizedPosition;
             SetControls ();

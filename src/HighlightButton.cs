@@ -75,12 +75,12 @@ public class HighlightButton : MonoBehaviour
 		if (!reverse)
 		{
 			// Example: with fromAlpha 0.2, toAlpha 1 and the linear curve at x 0.5, the result is
-			// 0.7; toAlpha scales the curve and is added to fromAlpha.
-			result = fromAlpha + alphaCurve.Evaluate(x) * toAlpha;
+			// 0.6; the curve runs the alpha from fromAlpha to toAlpha.
+			result = fromAlpha + alphaCurve.Evaluate(x) * (toAlpha - fromAlpha);
 		}
 		else
 		{
-			result = fromAlpha + alphaCurve.Evaluate(1 - x) * toAlpha;
+			result = fromAlpha + alphaCurve.Evaluate(1 - x) * (toAlpha - fromAlpha);
 		}
 
 		SetAlpha(result);
@@ -97,10 +97,10 @@ public class HighlightButton : MonoBehaviour
 		if (disableWhenClickForever)
 		{
 			PlayerPrefsHelper.SetBool(playerPrefsKey, true);
-			done = true;
-			// The cached color block is reused, so only the normal color is reset.
-			colorBlock.normalColor = defaultNormalColor;
-			button.colors = colorBlock;
 		}
+		done = true;
+		// The cached color block is reused, so only the normal color is reset.
+		colorBlock.normalColor = defaultNormalColor;
+		button.colors = colorBlock;
 	}
 }

@@ -8,8 +8,8 @@ public class PoliceLights : MonoBehaviour
 	public bool startFirst = true;
 
 	/// <summary>
-	/// The flare brightness swings between startRange and endRange. With the defaults 10 and 50,
-	/// the range is 20 around an offset of 30.
+	/// The flare brightness swings from the offset toward endRange, or toward startRange when
+	/// startFirst is off. With the defaults 10 and 50, the range is 20 around an offset of 30.
 	/// </summary>
 	protected float oscilationRange;
 	protected float oscilationOffset;
@@ -78,16 +78,15 @@ public class PoliceLights : MonoBehaviour
 
 		if(startFirst)
 		{
-			// Sin takes radians, but the phase is clamped to the 0..90 span. The value therefore
-			// covers about 14 radians and the brightness flickers many times per sweep instead of
-			// following one quarter wave.
-			lensFlare.brightness = oscilationOffset + Mathf.Sin(currAngularSpeed) * oscilationRange;
+			// The phase runs 0..90 degrees, turned to radians for Sin, so each sweep follows one
+			// smooth quarter wave.
+			lensFlare.brightness = oscilationOffset + Mathf.Sin(currAngularSpeed * Mathf.Deg2Rad) * oscilationRange;
 		}
 		else
 		{
 			// A negated range puts this light out of phase with lights that have startFirst set,
 			// so the two alternate.
-			lensFlare.brightness = oscilationOffset + Mathf.Sin(currAngularSpeed) * -oscilationRange;
+			lensFlare.brightness = oscilationOffset + Mathf.Sin(currAngularSpeed * Mathf.Deg2Rad) * -oscilationRange;
 		}
 	}
 }

@@ -57,7 +57,7 @@ public class Radar : MonoBehaviour
 				}
 				
 			} else {
-				GameObject.Destroy(marker.marker);
+				GameObject.Destroy(marker.marker.gameObject);
 				// A destroyed target compares equal to null in Unity. RemoveAt shifts later
 				// entries down, so i-- makes the loop revisit this index.
 				markers.RemoveAt(i);
@@ -90,6 +90,7 @@ public class Radar : MonoBehaviour
 		RadarMarker rm = markers.Find (m => m.tr == t);
 		if (rm!=null){
 			markers.Remove (rm);
+			GameObject.Destroy (rm.marker.gameObject);
 		}
 	}
 

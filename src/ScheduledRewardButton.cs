@@ -45,9 +45,9 @@ public class ScheduledRewardButton : MonoBehaviour
         get
         {
             // Strictly more than hours must pass; with hours at 24, a claim exactly 24 hours later
-            // is still refused.
+            // is still refused. No claim is allowed once count reaches limit.
             double passedHours = (AppManager.now - lastDate).TotalHours;
-            return passedHours > hours;
+            return passedHours > hours && count < limit;
         }
     }
 

@@ -2,7 +2,8 @@
  * Drives blinking lens flares whose peak brightness depends on distance from the main camera. Each
  * frame, Update skips lights beyond the far clip plane or behind the camera. It maps closeness
  * through brightnessAdjust into a peak between the minimum and maximum. It then either switches
- * the flares off once or swings them sinusoidally between minBrightness and that peak.
+ * the flares off once or switches them on and swings them sinusoidally between minBrightness and
+ * that peak.
  */
 using UnityEngine;
 
@@ -16,7 +17,8 @@ public class TrafficLights : MonoBehaviour
 
     public LensFlare[] yellowLights;
     public Mode mode;
-    protected bool isOn;
+    // True at start, so a light that starts in Off switches its flares off once.
+    protected bool isOn = true;
     public AnimationCurve brightnessAdjust = AnimationCurve.Linear(0.5f, 0f, 0.8f, 0.5f);
     public float maxBrightness = 30f;
     public float minBrightness = 1f;
@@ -70,6 +72,7 @@ public class TrafficLights : MonoBehaviour
                 float center = minBrightness + amplitude;
                 foreach (LensFlare flare in yellowLights)
                 {
+                    flare.enabled = true;
                     if (startFirst)
                     {
                         flare.brightness = center + Mathf.Sin(Time.time * speed) * amplitude;

@@ -156,7 +156,8 @@ public class GarageTests : GameSceneTest
 	{
 		PlayerPrefsObject.rewardedVideoGiftCarCnt(3);
 		AppConst.projectData.fb_share_link_enable = false; // the gift button also follows the share gift
-		OpenGarage(new GarageScene());
+		OpenGarage(new GarageScene { toGift = true }); // no gift car and no stored car: the first car
+		Assert.Equal("Hatchback", ShownCar().prefabName);
 		Assert.False(garage.giftButton.interactable);
 		Click(Item("Sports").onClick);
 		Assert.False(garage.giftRewardedVideoButton.gameObject.activeSelf);
@@ -226,6 +227,16 @@ public class GarageTests : GameSceneTest
 		Assert.Equal(2, PlayerPrefsHelper.GetInt(daily.ppKeyRewardCount, 0));
 		Assert.Equal((start + 2 * increment).ToString(), daily.rewardText.text);
 		Assert.Equal((daily.limit - 2).ToString(), daily.remainingText.text);
+
+		// No claim past the limit.
+		PlayerPrefsHelper.SetInt(daily.ppKeyRewardCount, daily.limit);
+		PlayerPrefsHelper.SetDateTime(daily.ppKeyLastDateDailyReward, DateTime.UtcNow.AddHours(-daily.hours - 1));
+		OpenGarage(new GarageScene());
+		daily = Daily(kind);
+		Assert.False(daily.button.interactable);
+		Click(daily.button.onClick);
+		Assert.Equal(10000 + start + start + increment, SavedInt(PlayerPrefsObject.credits));
+		Assert.Equal("0", daily.remainingText.text);
 	}
 
 	[Fact]

@@ -205,5 +205,12 @@ public class ServicesTests : MenuGameTest
 
 		Restart();
 		Assert.False(Build<HighlightButton>("HelpButton", h => h.playerPrefsKey = "help_highlight").enabled);
+
+		// Not kept: the first click still stops the pulse and puts back the color.
+		HighlightButton once = Build<HighlightButton>("OnceButton", h => h.disableWhenClickForever = false);
+		Frames(16);
+		Click(once);
+		Frames(16);
+		Assert.Equal(1f, once.GetComponent<Button>().colors.normalColor.a);
 	}
 }

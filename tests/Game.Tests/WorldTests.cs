@@ -174,8 +174,12 @@ public class WorldTests : GameTest
 		Assert.True(max - min > 5f);
 		Assert.Equal(1f, behind.GetComponent<LensFlare>().brightness);
 		traffic.mode = TrafficLights.Mode.Off;
+		TrafficLights off = Build<TrafficLights>("TrafficOff", t => { t.yellowLights = new[] { t.gameObject.AddComponent<LensFlare>() }; t.transform.position = new Vector3(0f, 0f, 10f); });
 		Frames(1);
-		Assert.False(traffic.yellowLights[0].enabled);
+		Assert.False(traffic.yellowLights[0].enabled || off.yellowLights[0].enabled);
+		traffic.mode = TrafficLights.Mode.IntermitentYellow;
+		Frames(1);
+		Assert.True(traffic.yellowLights[0].enabled);
 
 		MeshRenderer near = new GameObject("Near").AddComponent<MeshRenderer>(), far = new GameObject("Far").AddComponent<MeshRenderer>();
 		near.transform.position = new Vector3(0f, 0f, 50f);
