@@ -134,7 +134,7 @@ public static class CommonHelper {
         if ( container == -1 ){
             return;
         }
-        if ( BitwiseIsUnset( bit, container ) ){
+        if ( ( container & bit ) != bit ){
             container |= bit;
             
         }

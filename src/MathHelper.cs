@@ -24,7 +24,7 @@ public static class MathHelper
 
     public static float m2Km { get { return 0.001f; } }
 
-    public static float sec2Hr { get { return 0.0003f; } }
+    public static float sec2Hr { get { return 0.0002778f; } }
 
     public static float sec2millis { get { return 1000f; } }
 
@@ -34,7 +34,7 @@ public static class MathHelper
 
     public static float kmh2mph { get { return 0.621f; } }
 
-    public static float m2mi { get { return 0.0006f; } }
+    public static float m2mi { get { return 0.000621f; } }
 
     public static float km2mi { get { return 0.621f; } }
 

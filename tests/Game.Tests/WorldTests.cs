@@ -278,6 +278,11 @@ public class WorldTests : GameTest
 		Assert.Equal(("02:05.250", "--:--.---", "15.500"), (CommonHelper.GetFormattedTimeInMinutes(3725.25f), CommonHelper.GetFormattedTimeInMinutes(float.MaxValue), CommonHelper.GetFormattedTimeInSeconds(75.5f)));
 		Assert.Equal(("FF8C00", "FF8C00"), (ColorHelper.ColorToHex(new Color32(255, 140, 0, 10)), ColorHelper.ColorToHex(ColorHelper.HexToColor("FF8C00"))));
 		Assert.Equal((true, "abc..."), (SystemHelper.IsNullOrEmpty(""), "abcdef".Truncate(3)));
+		// One hour in seconds is one hour; one mile in metres is one mile; BitwiseSet adds the bits not yet set.
+		Assert.Equal((1.0, 1.0), (Math.Round(3600f * MathHelper.sec2Hr, 2), Math.Round(MathHelper.mi2m * MathHelper.m2mi, 2)));
+		LayerMask layers = 1;
+		CommonHelper.BitwiseSet(3, ref layers);
+		Assert.Equal(3, layers.value);
 
 		Car prefab = GameSettings.GetCarPrefab("Hatchback");
 		Car car = UnityEngine.Object.Instantiate(prefab);
