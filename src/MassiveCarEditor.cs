@@ -48,6 +48,32 @@ public class MassiveCarEditor : MonoBehaviour
                 item.aeroDrag = aeroDrag;
                 item.aeroDownforce = aeroDownforce;
             }
+            if (applyBalances)
+            {
+                item.driveBalance = driveBalance;
+                item.brakeBalance = brakeBalance;
+                item.tireFrictionBalance = tireFrictionBalance;
+                item.aeroBalance = aeroBalance;
+                item.handlingBias = handlingBias;
+            }
+            if (applyMotor)
+            {
+                item.maxDriveForce = maxDriveForce;
+                item.forceCurveShape = forceCurveShape;
+                item.maxDriveSlip = maxDriveSlip;
+                item.driveForceToMaxSlip = driveForceToMaxSlip;
+            }
+            if (applyDrivingAids)
+            {
+                item.tractionControl = tractionControl;
+                item.tractionControlRatio = tractionControlRatio;
+                item.brakeAssist = brakeAssist;
+                item.brakeAssistRatio = brakeAssistRatio;
+                item.steeringLimit = steeringLimit;
+                item.steeringLimitRatio = steeringLimitRatio;
+                item.steeringAssist = steeringAssist;
+                item.steeringAssistRatio = steeringAssistRatio;
+            }
         }
     }
     #endregion

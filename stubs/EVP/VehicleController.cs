@@ -19,6 +19,13 @@ namespace EVP
 		public float aeroDrag = 0.0f;
 		public float aeroDownforce = 1.0f;
 		public float antiRoll = 0.2f;
+		public float maxDriveSlip = 4.0f;
+		public float driveForceToMaxSlip = 1000.0f;
+		public float driveBalance = 0.5f;
+		public float brakeBalance = 0.5f;
+		public float tireFrictionBalance = 0.5f;
+		public float aeroBalance = 0.5f;
+		public float handlingBias = 0.5f;
 
 		public CenterOfMassMode centerOfMassMode = CenterOfMassMode.Parametric;
 		public float centerOfMassPosition = 0.5f;

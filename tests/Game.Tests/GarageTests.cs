@@ -235,10 +235,13 @@ public class GarageTests : GameSceneTest
 		a.tireFriction = 2f;
 		MassiveCarEditor editor = Build<MassiveCarEditor>("Editor", e => {
 			e.vehicles = new[] { a, b };
-			e.applyMass = e.applySpeed = true;
+			e.applyMass = e.applySpeed = e.applyBalances = e.applyMotor = e.applyDrivingAids = true;
 			e.mass = 900f;
 			e.maxSpeedForward = 40f;
 			e.maxSpeedReverse = 5f;
+			e.brakeBalance = 0.7f;
+			e.maxDriveForce = 3000f;
+			e.tractionControl = true;
 		});
 		editor.ApplyAll();
 		foreach (EVP.VehicleController v in editor.vehicles)
@@ -246,6 +249,7 @@ public class GarageTests : GameSceneTest
 			Assert.Equal(900f, v.GetComponent<Rigidbody>().mass);
 			Assert.Equal(40f, v.maxSpeedForward);
 			Assert.Equal(5f, v.maxSpeedReverse);
+			Assert.Equal((0.7f, 3000f, true), (v.brakeBalance, v.maxDriveForce, v.tractionControl));
 		}
 		Assert.Equal(2f, a.tireFriction);
 	}
