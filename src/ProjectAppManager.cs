@@ -55,13 +55,13 @@ public class ProjectAppManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The data is stored and marked loaded whatever success and exists say, so a failed fetch can
-	/// leave projectData null, or hold whatever GetData passes back.
+	/// The data GetData passes back is stored (defaults when the fetch fails or the record is
+	/// missing) and marked loaded only when it came from the server; the boot goes on either way.
 	/// </summary>
 	private void GetProjectDataCallback(ProjectData data, bool success, bool exists)
 	{
 		AppConst.projectData = data;
-		AppConst.projectData.loaded = true;
+		AppConst.projectData.loaded = success && exists;
 		databaseDone = true;
 		Debugger.Log(AppConst.projectData.ToString());
 	}
