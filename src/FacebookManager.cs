@@ -111,11 +111,12 @@ public class FacebookManager : MonoBehaviour {
 			// The uriString argument is not used; the link always comes from the project data.
 			ShareLink(AppConst.projectData.fb_share_link_url, callback);
 		} else {
-			// On failed login the callback is never invoked, so callers must not wait on it for
-			// cleanup.
+			// A failed or cancelled login answers the callback with a failed result.
 			Login (success => {
 				if (success) {
 					ShareLink(AppConst.projectData.fb_share_link_url, callback);
+				} else if (callback != null) {
+					callback(new Result(false, string.Empty, string.Empty, false));
 				}
 			});
 		}

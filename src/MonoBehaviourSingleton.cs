@@ -77,6 +77,10 @@ where T : MonoBehaviour
 	}
 	protected virtual void OnDestroy()
 	{
+		// A destroyed duplicate leaves the kept instance in place.
+		if (_instance != null && _instance != this) {
+		    return;
+		}
 		// Clears the static reference so the next access searches the scene again.
 		_instance = null;
 		isDestroyed = true;
