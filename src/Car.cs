@@ -860,8 +860,7 @@ public class Car : MonoBehaviour
             return;
         }
 
-        LensFlare[] lensFlares = policeLights;
-        foreach (LensFlare lensFlare in lensFlares)
+        foreach (LensFlare lensFlare in policeLights)
         {
             if (!lensFlare.gameObject.activeSelf)
             {
@@ -877,8 +876,7 @@ public class Car : MonoBehaviour
             return;
         }
 
-        LensFlare[] lensFlares = policeLights;
-        foreach (LensFlare lensFlare in lensFlares)
+        foreach (LensFlare lensFlare in policeLights)
         {
             if (lensFlare.gameObject.activeSelf)
             {

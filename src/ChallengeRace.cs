@@ -247,15 +247,15 @@ public class ChallengeRace : Challenge
             case 1:
                 return leveledReward;
             case 2:
-                return Mathf.FloorToInt(((float)leveledReward) * 0.55f);
+                return Mathf.FloorToInt(leveledReward * 0.55f);
             case 3:
-                return Mathf.FloorToInt(((float)leveledReward) * 0.35f);
+                return Mathf.FloorToInt(leveledReward * 0.35f);
             case 4:
-                return Mathf.FloorToInt(((float)leveledReward) * 0.2f);
+                return Mathf.FloorToInt(leveledReward * 0.2f);
             case 5:
-                return Mathf.FloorToInt(((float)leveledReward) * 0.1f);
+                return Mathf.FloorToInt(leveledReward * 0.1f);
             case 6:
-                return Mathf.FloorToInt(((float)leveledReward) * 0.05f);
+                return Mathf.FloorToInt(leveledReward * 0.05f);
             default:
                 return 0;
         }

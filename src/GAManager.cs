@@ -99,14 +99,14 @@ public class GAManager : MonoBehaviour, ISerializationCallbackReceiver {
 			return;
 		}
 		// Revenue is widened from float to double; tax and shipping are always sent as 0.
-		instance.ga.LogTransaction(transID, affiliation, (double)revenue, 0, 0);
+		instance.ga.LogTransaction(transID, affiliation, revenue, 0, 0);
 	}
 	public static void LogItem (string transID, string name, string sku, string category, float price, int quantity) {
 		Debugger.Log("GA Manager :: LogItem :: {0} - {1} ({2} {3}): {4} x {5:0.00}", transID, name, sku, category, quantity, price);
 		if (instance.disableReport) {
 			return;
 		}
-		instance.ga.LogItem(transID, name, sku, category, (double)price, quantity);
+		instance.ga.LogItem(transID, name, sku, category, price, quantity);
 	}
 
 	public void OnAfterDeserialize() {

@@ -574,7 +574,7 @@ public static class MathHelper
         {
             sum += values[i];
         }
-        mean = (float)sum * factor;
+        mean = sum * factor;
 
         for (int i = 0; i < values.Length; ++i)
         {

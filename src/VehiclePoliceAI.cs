@@ -73,7 +73,7 @@ public class VehiclePoliceAI : VehicleAI
         float tf = patrolCircuit.GetNearestPointTF(GameObjectHelper.ToLocalPosition(patrolCircuit, transform.position));
 
         // The patrol follows the circuit the way the car is heading, so it never turns back.
-        if (Vector3.Angle(transform.forward, (float)direction * patrolCircuit.GetTangentFast(tf)) > 90.0f)
+        if (Vector3.Angle(transform.forward, direction * patrolCircuit.GetTangentFast(tf)) > 90.0f)
         {
             direction *= -1;
         }

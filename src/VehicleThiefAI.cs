@@ -224,7 +224,7 @@ public class VehicleThiefAI : VehicleAI
 
             // Over 90 degrees between heading and signed tangent means the current direction
             // points backwards.
-            float angle = Vector3.Angle(transform.forward, (float)direction * tan);
+            float angle = Vector3.Angle(transform.forward, direction * tan);
 
             if (angle > 90.0f)
             {
