@@ -16,7 +16,7 @@ public class Availables {
 		{
 			return false;
 		}
-		var islands = segments.ToLower().Split(',');
-		return islands.Contains(value.ToLower());
+		var entries = segments.ToLower().Split(',');
+		return entries.Contains(value.ToLower());
 	}
 }

@@ -135,7 +135,7 @@ public class DalnomexNavMeshAgent : MonoBehaviour
 	public virtual bool SetDestination(Vector3 target)
 	{
 		// Ignores zero calls. Sometimes it can be a result of a faulty calculation, and we don't want the agent to reset.
-		bool isDone = true;
+		bool success = true;
 
 		// Vector3.zero is treated as no target: the agent keeps its current destination, yet the
 		// path copy is still refreshed below.
@@ -144,7 +144,7 @@ public class DalnomexNavMeshAgent : MonoBehaviour
 			agent.SetDestination(target);
 		}
 
-		if (isDone)
+		if (success)
 		{
 			// The agent's path can still be pending right after SetDestination; Update copies it
 			// again once it is computed.
@@ -152,7 +152,7 @@ public class DalnomexNavMeshAgent : MonoBehaviour
 			path.NavMeshPathToPath(agent.path);
 		}
 
-		return isDone;
+		return success;
 	}
 
 	/// <summary>

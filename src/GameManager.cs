@@ -128,8 +128,8 @@ public class GameManager : MonoBehaviour
 		// With ads enabled, up to three skippable videos are shown (count 0 to 2 then 3), and the
 		// next exit shows a rewarded video and resets the count to 0. Setting 3 otherwise makes
 		// the next eligible exit show the rewarded video.
-		bool lastWasVideo = !AdManager.disabledAds && !AdManager.LastScheduledAdsWasVideo();
-		if (lastWasVideo)
+		bool showVideo = !AdManager.disabledAds && !AdManager.LastScheduledAdsWasVideo();
+		if (showVideo)
 		{
 			if (AdManager.skippableVideoShowCount < 3)
 			{

@@ -1040,14 +1040,14 @@ public class Gameplay : MonoBehaviour
             civilCarGameSettings.Length)];
 
         CurvySplineSegment startingPoint = CurvySplineHelper.RandomControlPoint(mainSpline);
-        VehicleThiefAI.State randomState = VehicleThiefAI.State.FindPolice;
+        VehicleThiefAI.State startState = VehicleThiefAI.State.FindPolice;
         thiefCar = Car.InstantiateCar(GameSettings.GetCarPrefab(carGameSetting.name),
             Car.Mode.Thief, MathHelper.YZero(startingPoint.transform.position) + Vector3.up * 0.4f, startingPoint.transform.rotation, null);
         thiefCar.name = string.Format(
             "AI_{0}", thiefCar.name);
         thiefCar.thiefAI.target = playerCar.transform;
         thiefCar.thiefAI.spline = mainSpline;
-        thiefCar.thiefAI.SetThiefState(randomState);
+        thiefCar.thiefAI.SetThiefState(startState);
         thiefCar.thiefAI.StartAI();
 
         AddMapMarker(thiefCar, MarkerType.Thief);
@@ -1099,7 +1099,7 @@ public class Gameplay : MonoBehaviour
             restoringAfterChase = false;
         }
 
-        bool allowed = false;
+        bool infringing = false;
 
         if (playerCar.controller.speed > defaultAllowedMaxSpeed)
         {
@@ -1117,25 +1117,25 @@ public class Gameplay : MonoBehaviour
                             timeToReachAllowedMaxSpeedTimeout = Time.time + timeToReachAllowedMaxSpeed;
                         }
 
-                        allowed = true;
+                        infringing = true;
                         break;
                     }
                 }
             }
             else
             {
-                allowed = true;
+                infringing = true;
             }
         }
 
         // Dropping back under the speed limit, or speeding with no police in view, cancels the
         // countdown.
-        if (!allowed)
+        if (!infringing)
         {
             timeToReachAllowedMaxSpeedTimeout = float.MaxValue;
         }
 
-        isInInfregement = allowed;
+        isInInfregement = infringing;
 
         // A chase starts only after timeToReachAllowedMaxSpeed seconds of speeding in a row. While
         // no countdown runs this never fires, because Time.time cannot exceed float.MaxValue.
@@ -1516,7 +1516,7 @@ public class Gameplay : MonoBehaviour
             return;
         }
 
-        Car childSelected = null;
+        Car closestPolice = null;
         float minDist = float.MaxValue;
         foreach (Car policeCar in policeCars)
         {
@@ -1535,21 +1535,21 @@ public class Gameplay : MonoBehaviour
             if (distanceToTarget.sqrMagnitude < minDist)
             {
                 minDist = distanceToTarget.sqrMagnitude;
-                childSelected = policeCar;
+                closestPolice = policeCar;
             }
         }
 
 
         // Sirens change only when a different car becomes the closest, not every frame.
-        if (childSelected != null && lastClosestPolice != childSelected)
+        if (closestPolice != null && lastClosestPolice != closestPolice)
         {
-            lastClosestPolice = childSelected;
+            lastClosestPolice = closestPolice;
 
             foreach (Car policeCar in policeCars)
             {
                 if (policeCar.policeSiren != null)
                 {
-                    if (childSelected != policeCar)
+                    if (closestPolice != policeCar)
                     {
                         policeCar.StopPoliceSiren();
                     }

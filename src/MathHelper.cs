@@ -483,15 +483,15 @@ public static class MathHelper
     /// </summary>
     public static float FirstOrderInterceptTime(float shotSpeed, Vector3 targetRelativePosition, Vector3 targetRelativeVelocity)
     {
-        float distanceSq = targetRelativeVelocity.sqrMagnitude;
+        float relativeSpeedSq = targetRelativeVelocity.sqrMagnitude;
         // If the relative velocity of the target is really small then just aim at its current position
-        if (distanceSq < 0.001f)
+        if (relativeSpeedSq < 0.001f)
         {
             return 0f;
         }
         // When the relative speed matches shotSpeed the t² term vanishes and the equation becomes
         // linear, t = -c / b.
-        float a = distanceSq - shotSpeed * shotSpeed;
+        float a = relativeSpeedSq - shotSpeed * shotSpeed;
         if (Mathf.Abs(a) < 0.001f)
         {
             // Solve linear equation

@@ -14,7 +14,7 @@ public class PoliceLights : MonoBehaviour
 	protected float oscilationRange;
 	protected float oscilationOffset;
 	protected float sqrtDistance;
-	protected float currAngularSpeed;
+	protected float currAngle;
 	protected float defaultBrighness;
 	protected Transform camTr;
 	protected Transform tr;
@@ -37,7 +37,7 @@ public class PoliceLights : MonoBehaviour
 	{
 		oscilationRange = (endRange - startRange) * 0.5f;
 		oscilationOffset = oscilationRange + startRange;
-		currAngularSpeed = 0f;
+		currAngle = 0f;
 		direction = 1;
 		lensFlare.brightness = defaultBrighness;
 	}
@@ -59,18 +59,18 @@ public class PoliceLights : MonoBehaviour
 
 		if(direction == 1)
 		{
-			currAngularSpeed += Time.deltaTime * speed;
-			currAngularSpeed = Mathf.Clamp(currAngularSpeed, 0f, 90f);
-			if(currAngularSpeed >= 90f)
+			currAngle += Time.deltaTime * speed;
+			currAngle = Mathf.Clamp(currAngle, 0f, 90f);
+			if(currAngle >= 90f)
 			{
 				direction = -1;
 			}
 		}
 		else
 		{
-			currAngularSpeed -= Time.deltaTime * speed;
-			currAngularSpeed = Mathf.Clamp(currAngularSpeed, 0f, 90f);
-			if(currAngularSpeed <= 0f)
+			currAngle -= Time.deltaTime * speed;
+			currAngle = Mathf.Clamp(currAngle, 0f, 90f);
+			if(currAngle <= 0f)
 			{
 				direction = 1;
 			}
@@ -80,13 +80,13 @@ public class PoliceLights : MonoBehaviour
 		{
 			// The phase runs 0..90 degrees, turned to radians for Sin, so each sweep follows one
 			// smooth quarter wave.
-			lensFlare.brightness = oscilationOffset + Mathf.Sin(currAngularSpeed * Mathf.Deg2Rad) * oscilationRange;
+			lensFlare.brightness = oscilationOffset + Mathf.Sin(currAngle * Mathf.Deg2Rad) * oscilationRange;
 		}
 		else
 		{
 			// A negated range puts this light out of phase with lights that have startFirst set,
 			// so the two alternate.
-			lensFlare.brightness = oscilationOffset + Mathf.Sin(currAngularSpeed * Mathf.Deg2Rad) * -oscilationRange;
+			lensFlare.brightness = oscilationOffset + Mathf.Sin(currAngle * Mathf.Deg2Rad) * -oscilationRange;
 		}
 	}
 }
