@@ -105,7 +105,7 @@ public class DalnomexNavMeshPath
 			{
 				length += (corners[corners.Count - 2] - corners[corners.Count - 1]).magnitude;
 			}
-		};
+		}
 	}
 
 	#endregion

@@ -1,9 +1,9 @@
 using UnityEngine;
 
-#region MonoBehaviourSingleton`1
+#region MonoBehaviourSingleton<T>
 
 /// MonoBehaviourSingleton is deletable if only one present. 
-/// If more avaiable, the addtional game objects are deleted
+/// If more avaiable, the addtional components are deleted
 public abstract class MonoBehaviourSingleton<T> : MonoBehaviour
 where T : MonoBehaviour
 {
@@ -45,7 +45,7 @@ where T : MonoBehaviour
 
 	public static bool instantiated {
 		// With no object in the scene this logs an error before returning false.
-		get { return MonoBehaviourSingleton<T>.instance != null; }
+		get { return instance != null; }
 	}
 
 	public static void TryAddToScene() {

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-#region PlayerPrefsObjectBase`1
+#region PlayerPrefsObjectBase<T>
 
 
 /// The base class for PlayerPrefsObject using CRTP ("Curiously Recurring Template Pattern")
@@ -12,10 +12,10 @@ public abstract class PlayerPrefsObjectBase<T> where T : PlayerPrefsObject, new(
 
 	public static T instance {
 		get {
-			if (PlayerPrefsObjectBase<T>._instance == null) {
-				PlayerPrefsObjectBase<T>._instance = new T();
+			if (_instance == null) {
+				_instance = new T();
 			}
-			return PlayerPrefsObjectBase<T>._instance;
+			return _instance;
 		}
 	}
 
@@ -23,8 +23,8 @@ public abstract class PlayerPrefsObjectBase<T> where T : PlayerPrefsObject, new(
 	/// Drops the cached object and builds a fresh one, so state held in the old instance is lost.
 	/// </summary>
 	public static void Reset() {
-		PlayerPrefsObjectBase<T>._instance = null;
-		PlayerPrefsObjectBase<T>._instance = new T();
+		_instance = null;
+		_instance = new T();
 	}
 
 	protected static string prefix {
