@@ -284,9 +284,9 @@ public class ChallengeRace : Challenge
         GameSettings.GetLevel(gameLevel, levels, defaultStartingLevel, defaultMinTireFriction, 
             defaultMaxTireFriction, defaultMinForceCurveShape, defaultMaxForceCurveShape,
             out opponentLevel, out opponentTireFriction, out opponentForceCurveShape);
-        // The surcharge grows with opponent level and with the car class's distance from class 3,
-        // so a class-3 car pays no extra. With price 100, level 0.5 and class 5: extra = 50 * 2 =
-        // 100, price 200, reward 400.
+        // The surcharge grows with opponent level and with the car class's distance from 3: times
+        // 3 for class A, 2 for B and 1 for C. With price 100, level 0.5 and class B: extra = 50 * 2
+        // = 100, price 200, reward 400.
         int extra = Mathf.RoundToInt(price * opponentLevel) * Mathf.Abs((int)(playerCar.carClass - 3));
         leveledReward = (price + extra) * 2;
         leveledPrice = (price + extra);

@@ -53,7 +53,7 @@ public class DalnomexNavMeshAgent : MonoBehaviour
 	public Vector3 desiredVelocity { get { return agent.desiredVelocity; } }
 
 	/// <summary>
-	/// The desired velocity of the agent including any potential contribution from avoidance.
+	/// The magnitude of desiredVelocity.
 	/// </summary>
 	public float desiredSpeed { get { return desiredVelocity.magnitude; } }
 

@@ -40,8 +40,7 @@ public class FacebookDailyShareButton : ScheduledRewardButton
 		FacebookManager.LoginAndShareLink(AppConst.projectData.fb_share_link_url,
 			(result) =>
 			{
-				// A cancelled share still reports success, so both flags are checked before
-				// rewarding.
+				// Only a share that succeeded and was not cancelled is rewarded.
 				if (result.success && !result.cancelled)
 				{
 					Save((success) =>

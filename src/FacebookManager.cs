@@ -10,7 +10,7 @@ public class FacebookManager : MonoBehaviour {
 	static FacebookManager _instance;
 	/// <summary>
 	/// Lazily instantiates the prefab from Resources on first use; if the prefab is missing this
-	/// returns null and every static call below throws.
+	/// returns null, and Login and Init then throw.
 	/// </summary>
 	static FacebookManager instance {
 		get {
