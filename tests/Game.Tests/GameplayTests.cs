@@ -7,7 +7,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// The game scene (jobs 15-17 and 20-23): the engine's part builds the scene's objects with the
+/// The game scene: the engine's part builds the scene's objects with the
 /// references Gameplay reads when GameScene loads, then runs frames.
 /// </summary>
 public class GameplayTests : GameSceneTest
@@ -87,7 +87,7 @@ public class GameplayTests : GameSceneTest
 		return group;
 	}
 
-	// ---- jobs ----
+	// ---- scenarios ----
 
 	[Fact]
 	public void GameSceneStart_SpawnsSelectedCarInTheCityAndHidesLoading_NoCarGoesToMenu()
@@ -438,7 +438,7 @@ public class GameplayTests : GameSceneTest
 		Assert.True(b.marker == null);
 	}
 
-	// ---- the rules these jobs rest on ----
+	// ---- the rules these scenarios rest on ----
 
 	[Theory]
 	[InlineData(false)]

@@ -7,7 +7,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// Garage jobs (browse and select, buy, test-drive, gifts, rewards, daily rewards) and bulk car settings.
+/// The garage (browse and select, buy, test-drive, gifts, rewards, daily rewards) and bulk car settings.
 /// The garage and game scenes are built from sceneLoaded as the scene files would hold them.
 /// </summary>
 public class GarageTests : GameSceneTest

@@ -6,7 +6,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Challenge race (job 18) and multiplayer (job 19), driven through the game scene.</summary>
+/// <summary>Challenge race and multiplayer, driven through the game scene.</summary>
 public class RaceTests : GameSceneTest
 {
 	// ---- the engine's part: scene objects with the references the scene files hold ----

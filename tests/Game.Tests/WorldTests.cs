@@ -10,7 +10,7 @@ using UnityEngine.AI;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>AI driving (24), scene dressing (25), debug (32) and the helper calls (34).</summary>
+/// <summary>AI driving, scene dressing, debug and the helper calls.</summary>
 public class WorldTests : GameTest
 {
 	/// <summary>A closed square circuit of 100 m sides, starting at the origin heading +z.</summary>
