@@ -71,7 +71,7 @@ namespace UnityEngine
 		}
 	}
 
-	// Reads the prefab JSON format (see the team contract) into an asset GameObject hierarchy.
+	// Reads the prefab JSON format (README.md, Data) into an asset GameObject hierarchy.
 	internal static class Prefab
 	{
 		static readonly Dictionary<string, Type> types = new Dictionary<string, Type>();

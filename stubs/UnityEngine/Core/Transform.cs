@@ -125,8 +125,6 @@ namespace UnityEngine
 	{
 		public enum Axis { Horizontal }
 
-		public Vector2 anchorMin { get; set; } = new Vector2(0.5f, 0.5f);
-		public Vector2 anchorMax { get; set; } = new Vector2(0.5f, 0.5f);
 		public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
 		public Vector2 sizeDelta { get; set; } = new Vector2(100f, 100f);
 		public Vector2 anchoredPosition
@@ -145,7 +143,7 @@ namespace UnityEngine
 		internal override void CopyFrom(Transform src)
 		{
 			base.CopyFrom(src);
-			if (src is RectTransform r) { anchorMin = r.anchorMin; anchorMax = r.anchorMax; pivot = r.pivot; sizeDelta = r.sizeDelta; }
+			if (src is RectTransform r) { pivot = r.pivot; sizeDelta = r.sizeDelta; }
 		}
 	}
 }

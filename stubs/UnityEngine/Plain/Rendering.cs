@@ -40,8 +40,7 @@ namespace UnityEngine
 	{
 		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
 		{
-			Sprite sprite = new Sprite();
-			return sprite;
+			return new Sprite();
 		}
 	}
 

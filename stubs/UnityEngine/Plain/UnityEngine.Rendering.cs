@@ -1,7 +1,4 @@
-// Stand-in for the Unity engine's UnityEngine.Rendering namespace: only imported by the game's scripts, so one plain enum keeps the namespace.
+// Stand-in for the Unity engine's UnityEngine.Rendering namespace: only imported by the game's scripts, so it is empty.
 namespace UnityEngine.Rendering
 {
-	public enum ShadowCastingMode
-	{
-	}
 }
